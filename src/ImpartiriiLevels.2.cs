@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Per-level references for one division layout, set in the inspector.
+/// </summary>
+[System.Serializable]
+public class ImpartiriiLevels
+{
+    public ImpartiriiNumber[] questionNumbersTerm1;
+    public ImpartiriiNumber questionNumbersTerm2;
+    public ImpartiriiQuestion question;
+    public ImpartiriiNumber[] asnwers;
+    public GameObject[] badHovers;
+    public GameObject[] hovers;
+}

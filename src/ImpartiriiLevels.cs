@@ -1,0 +1,12 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ImpartiriiLevels
+{
+    public ImpartiriiNumber[] questionNumbersTerm1; //impartit
+    public ImpartiriiNumber questionNumbersTerm2; //impartitor
+    public ImpartiriiQuestion question;
+    public ImpartiriiNumber[] asnwers;
+    public GameObject[] badHovers;
+    public GameObject[] hovers;
+}
