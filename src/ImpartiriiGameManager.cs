@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using EduUtils.Visual;
 using EduUtils.Events;
 using EduUtils.GameUtil;
 using EduUtils.Visual.FadeScreen;
 using DG.Tweening;
 using EduUtils.Sound;
-using EduUtils.Storage;
 using EduUtils;
 
 /// <summary>

@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// Per-level references for one division layout, set in the inspector.
+/// </summary>
 [System.Serializable]
 public class ImpartiriiLevels
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using EduUtils.GameUtil;
 using EduUtils.Sound;
-using EduUtils.Comm;
 using EduUtils.Events;
 using EduUtils.Visual;
 using EduUtils;
@@ -382,8 +381,8 @@ public class MonsterGameManager : CusomGameScript
 				// the monsterType enum value.
 				NormalEnemy enemy = GameObject.Instantiate<NormalEnemy>(EnemiesPrefabs[(int)md.monsterType], Grid[0][md.spawnCell].transform.position, Quaternion.identity);
 				ObjectSequence obj = enemy.GetComponentInChildren<ObjectSequence>();
-				// The visual child index is 0 for AGRESSIVE and 1 for every other type.
-				int index = (int)(md.monsterType == MonsterDefinition.MonsterType.AGRESSIVE?0:1);
+				// The visual child index is 0 for AGRESIVE and 1 for every other type.
+				int index = (int)(md.monsterType == MonsterDefinition.MonsterType.AGRESIVE?0:1);
 				obj.setCurrentChildIndex(index);
 				enemy.maxHP = md.hp;
 				enemy.currentHp = md.hp;

@@ -3,7 +3,6 @@ using EduUtils;
 using EduUtils.Visual;
 using EduUtils.Visual.FadeScreen;
 using EduUtils.Events;
-using EduUtils.EduConsole;
 using EduUtils.GameUtil;
 using DG.Tweening;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using EduUtils.Visual;
 using EduUtils.Sound;
 using EduUtils.Events;

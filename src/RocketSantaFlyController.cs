@@ -61,6 +61,9 @@ public class RocketSantaFlyController : MonoBehaviour
         startPosition = transform.position;
 		gameObject.AddComponent<ColliderEventSystem>().TriggerEntered += RocketSantaFlyController_TriggerEntered;
 		Santa = GetComponent<ObjectSequence>();
+		BoostButton.gameObject.AddComponent<MouseEventSystem>().MouseEvent += OnBoostButtonClick;
+		LeftArrow.gameObject.AddComponent<MouseEventSystem>().MouseEvent += OnLeftArrowClick;
+		RightArrow.gameObject.AddComponent<MouseEventSystem>().MouseEvent += OnRightArrowClick;
 	}
 
 	void OnBoostButtonClick(GameObject target, MouseEventType type)

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using EduUtils.Events;
 using UnityEngine;
-using UnityEngine.UI;
 using EduUtils.GameUtil;
 
 /// <summary>

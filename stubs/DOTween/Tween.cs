@@ -1,0 +1,173 @@
+// A small working replacement for DOTween (DG.Tweening), written for this project.
+// This file holds the tween itself: its settings, its clock and how it ends.
+
+using System;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+    public delegate void TweenCallback();
+    public delegate T DOGetter<out T>();
+    public delegate void DOSetter<in T>(T value);
+
+    /// <summary>Easing curves. Only Linear is used by the game; every value is treated linearly.</summary>
+    public enum Ease
+    {
+        Unset,
+        Linear,
+        InSine,
+        OutSine,
+        InOutSine,
+        InQuad,
+        OutQuad,
+        InOutQuad
+    }
+
+    /// <summary>Restart begins every loop at the start value; Yoyo goes back and forth.</summary>
+    public enum LoopType
+    {
+        Restart,
+        Yoyo
+    }
+
+    /// <summary>
+    /// A running animation. Time is counted from the end of its delay; the start value is read
+    /// at that moment, and the value is then written every frame until the loops are done.
+    /// </summary>
+    public abstract class Tween
+    {
+        // Settings.
+        internal object id;
+        internal float duration;
+        internal float delay;
+        internal int loops = 1;
+        internal LoopType loopType = LoopType.Restart;
+        internal Ease ease = Ease.Linear;
+        internal TweenCallback onComplete;
+
+        // What the tween animates: target is checked for destruction (when hasTarget), and
+        // setup reads the start value and returns the writer of a progress (0 = start, 1 = end).
+        internal readonly UnityEngine.Object target;
+        readonly bool hasTarget;
+        readonly Func<Action<float>> setup;
+        Action<float> apply;
+
+        // State.
+        internal bool alive = true;
+        internal bool started;
+        float elapsed;
+
+        internal Tween(UnityEngine.Object target, bool hasTarget, float duration, Func<Action<float>> setup)
+        {
+            this.target = target;
+            this.hasTarget = hasTarget;
+            this.duration = duration;
+            this.setup = setup;
+        }
+
+        internal bool TargetAlive
+        {
+            get { return !hasTarget || target != null; }
+        }
+
+        /// <summary>Moves the tween forward by dt seconds (called once a frame by DOTween).</summary>
+        internal void Advance(float dt)
+        {
+            if (!alive)
+            {
+                return;
+            }
+            if (!TargetAlive)
+            {
+                DOTween.Remove(this);
+                return;
+            }
+            if (delay > 0)
+            {
+                delay -= dt;
+                if (delay > 0)
+                {
+                    return;
+                }
+                dt = -delay;
+                delay = 0;
+            }
+            Start();
+            elapsed += dt;
+            if (loops >= 0 && elapsed >= duration * loops)
+            {
+                Finish();
+                return;
+            }
+            apply(ProgressAt(elapsed));
+        }
+
+        /// <summary>Stops the tween; with complete it first jumps to the end and calls OnComplete.</summary>
+        internal void KillTween(bool complete)
+        {
+            if (!alive)
+            {
+                return;
+            }
+            if (complete && loops >= 0 && TargetAlive)
+            {
+                Start();
+                Finish();
+                return;
+            }
+            DOTween.Remove(this);
+        }
+
+        void Start()
+        {
+            if (!started)
+            {
+                started = true;
+                apply = setup();
+            }
+        }
+
+        // Writes the exact value of the end of the last loop, then calls OnComplete once.
+        void Finish()
+        {
+            bool endsBackwards = loopType == LoopType.Yoyo && loops % 2 == 0;
+            apply(endsBackwards ? 0f : 1f);
+            DOTween.Remove(this);
+            if (onComplete != null)
+            {
+                try
+                {
+                    onComplete();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogWarning("DOTween: an error inside OnComplete was caught: " + e);
+                }
+            }
+        }
+
+        // Progress (0 = start value, 1 = end value) after time seconds, loops included.
+        float ProgressAt(float time)
+        {
+            if (duration <= 0)
+            {
+                return 1f;
+            }
+            int loop = (int)(time / duration);
+            float t = (time - loop * duration) / duration;
+            t = Math.Min(Math.Max(t, 0f), 1f);
+            bool backwards = loopType == LoopType.Yoyo && loop % 2 == 1;
+            // Every ease is played linearly, so the progress is the time fraction itself.
+            return backwards ? 1f - t : t;
+        }
+    }
+
+    /// <summary>A tween that animates one value from its start to an end value.</summary>
+    public class Tweener : Tween
+    {
+        internal Tweener(UnityEngine.Object target, bool hasTarget, float duration, Func<Action<float>> setup)
+            : base(target, hasTarget, duration, setup)
+        {
+        }
+    }
+}
