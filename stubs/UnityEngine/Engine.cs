@@ -26,6 +26,9 @@ namespace UnityEngine
         static int loading;
         internal static double time;
 
+        /// <summary>Counts changes of the scene's make-up (objects, components, activity), for caches.</summary>
+        internal static int version;
+
         class PendingInvoke { public MonoBehaviour owner; public string method; public double due; }
 
         /// <summary>Forgets the whole scene and starts again at time 0, seeded, in play or edit mode.</summary>
@@ -36,6 +39,7 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); awoken.Clear(); enabledCalled.Clear(); started.Clear();
             coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
             loading = 0;
+            version++;
             time = 0; Time.frameCount = 0;
             Application.isPlaying = !editMode;
             Application.isEditor = editMode;
@@ -54,7 +58,11 @@ namespace UnityEngine
         }
 
         /// <summary>Keeps the object out of the scene, as a prefab: it gets no messages, its copies do.</summary>
-        public static void MakePrefab(GameObject go) => go.isPrefab = true;
+        public static void MakePrefab(GameObject go)
+        {
+            go.isPrefab = true;
+            version++;
+        }
 
         public static bool InScene(GameObject go) => !go.destroyed && !go.transform.root.gameObject.isPrefab;
 
@@ -108,7 +116,11 @@ namespace UnityEngine
             Time.frameCount++;
         }
 
-        internal static void Register(GameObject go) => objects.Add(go);
+        internal static void Register(GameObject go)
+        {
+            objects.Add(go);
+            version++;
+        }
 
         static bool Live(MonoBehaviour b)
         {
@@ -186,6 +198,7 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(type, true);
             c.owner = go;
             go.components.Add(c);
+            version++;
             if (c is MonoBehaviour b)
             {
                 behaviours.Add(b);
@@ -215,6 +228,7 @@ namespace UnityEngine
         {
             List<MonoBehaviour> before = LiveIn(go);
             change();
+            version++;
             foreach (MonoBehaviour b in before)
                 if (!Live(b))
                 {
@@ -232,6 +246,7 @@ namespace UnityEngine
 
         internal static void EnabledChanged(Behaviour behaviour)
         {
+            version++;
             if (!(behaviour is MonoBehaviour b)) return;
             if (b.enabled) Activate(b);
             else Deactivate(b);
@@ -276,6 +291,7 @@ namespace UnityEngine
         internal static void DestroyNow(Object obj)
         {
             if (obj == null) return;
+            version++;
             if (obj is GameObject go)
             {
                 List<GameObject> tree = new List<GameObject>(Tree(go));

@@ -178,9 +178,15 @@ namespace UnityEngine
 
         public static bool GetIgnoreLayerCollision(int a, int b) => ignored[a, b];
 
+        static List<Collider2D> live = new List<Collider2D>();
+        static int liveVersion = -1;
+
+        /// <summary>The live colliders, found again only when the scene's make-up has changed.</summary>
         internal static List<Collider2D> All()
         {
-            List<Collider2D> list = new List<Collider2D>();
+            if (liveVersion == Engine.version) return live;
+            liveVersion = Engine.version;
+            List<Collider2D> list = live = new List<Collider2D>();
             foreach (GameObject go in Engine.SceneObjects())
                 if (go.activeInHierarchy)
                     foreach (Component c in go.components)
