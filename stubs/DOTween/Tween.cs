@@ -36,6 +36,10 @@ namespace DG.Tweening
     /// </summary>
     public abstract class Tween
     {
+        // Frame times do not add up exactly (0.02 * 25 is not quite 0.5 in floats), so a delay or
+        // a duration this close to its end counts as over.
+        const float Epsilon = 1e-5f;
+
         // Settings.
         internal object id;
         internal float duration;
@@ -85,16 +89,16 @@ namespace DG.Tweening
             if (delay > 0)
             {
                 delay -= dt;
-                if (delay > 0)
+                if (delay > Epsilon)
                 {
                     return;
                 }
-                dt = -delay;
+                dt = Math.Max(-delay, 0f);
                 delay = 0;
             }
             Start();
             elapsed += dt;
-            if (loops >= 0 && elapsed >= duration * loops)
+            if (loops >= 0 && elapsed >= duration * loops - Epsilon)
             {
                 Finish();
                 return;
@@ -141,7 +145,7 @@ namespace DG.Tweening
                 }
                 catch (Exception e)
                 {
-                    Debug.LogWarning("DOTween: an error inside OnComplete was caught: " + e);
+                    Debug.LogWarning("DOTween: an error inside OnComplete was taken care of: " + e.GetType().Name + ": " + e.Message);
                 }
             }
         }

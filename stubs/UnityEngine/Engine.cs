@@ -34,8 +34,11 @@ namespace UnityEngine
         /// <summary>Forgets the whole scene and starts again at time 0, seeded, in play or edit mode.</summary>
         public static void Reset(int seed = 0, bool editMode = false)
         {
-            foreach (GameObject go in objects.ToArray()) go.destroyed = true;
-            foreach (MonoBehaviour b in behaviours) b.destroyed = true;
+            foreach (GameObject go in objects)
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             objects.Clear(); behaviours.Clear(); awoken.Clear(); enabledCalled.Clear(); started.Clear();
             coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
             loading = 0;
