@@ -116,22 +116,24 @@ namespace UnityEngine
         {
             get
             {
-                // Inverse of Euler(): rotation matrix entries for the ZXY order.
-                float sx = 2f * (w * x - y * z);
-                sx = Mathf.Clamp(sx, -1f, 1f);
-                float ax = (float)Math.Asin(sx);
-                float ay, az;
-                if (Math.Abs(sx) < 0.99999f)
+                // Inverse of Euler(): rotation matrix entries for the ZXY order, worked in double and
+                // scaled by the norm, so that turns by whole angles (Rotate by 90 and back, which
+                // wears the norm down a little) come back whole, not 89.99999.
+                double x = this.x, y = this.y, z = this.z, w = this.w, s = 2.0 / Math.Max(x * x + y * y + z * z + w * w, 1e-12);
+                double sx = Math.Max(-1.0, Math.Min(1.0, s * (w * x - y * z)));
+                double ax = Math.Asin(sx);
+                double ay, az;
+                if (Math.Abs(sx) < 0.99999)
                 {
-                    ay = (float)Math.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
-                    az = (float)Math.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
+                    ay = Math.Atan2(s * (x * z + w * y), 1.0 - s * (x * x + y * y));
+                    az = Math.Atan2(s * (x * y + w * z), 1.0 - s * (x * x + z * z));
                 }
                 else
                 {
-                    ay = (float)Math.Atan2(-2f * (x * z - w * y), 1f - 2f * (y * y + z * z));
+                    ay = Math.Atan2(-s * (x * z - w * y), 1.0 - s * (y * y + z * z));
                     az = 0;
                 }
-                return new Vector3(Wrap(ax * Mathf.Rad2Deg), Wrap(ay * Mathf.Rad2Deg), Wrap(az * Mathf.Rad2Deg));
+                return new Vector3(Wrap((float)(ax * 180 / Math.PI)), Wrap((float)(ay * 180 / Math.PI)), Wrap((float)(az * 180 / Math.PI)));
             }
             set { this = Euler(value); }
         }
