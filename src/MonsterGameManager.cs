@@ -454,10 +454,8 @@ public class MonsterGameManager : CusomGameScript
 			points += 1 + pointsMultiplier;
 			// currentBonus must stay below bonusArr.Length, or indexing here throws.
 			if (bonusPoint == bonusArr [currentBonus]) {
-				// The index advances before GiveBonus, so bonusType is read one entry ahead of the
-				// matching bonusArr threshold.
-				currentBonus++;
                 GiveBonus();
+				currentBonus++;
 			}
 		} else {
 			points++;
