@@ -40,7 +40,7 @@ public class ClockTimeWallClock : MonoBehaviour {
             // step.
             if (hRotationOnChange > 300)
             {
-                hRotationOnChange = 360 - hRotationOnChange;
+                hRotationOnChange = hRotationOnChange - 360;
             }
             if (hRotationOnChange < -300)
             {
@@ -111,6 +111,7 @@ public class ClockTimeWallClock : MonoBehaviour {
     {
         acOra.set2DRotation(0);
         transform.set2DRotation(90);
+        oldRotation = transform.get2DRotation();
     }
 
 }
