@@ -54,7 +54,7 @@ public class JetpackBoost : MonoBehaviour {
         }
         // Drain time grows by a quarter of the fuel upgrade, starting from the value saved in
         // Start, and is capped.
-        if(jetPackBarDecreaseValue + shop.fuelBar.precentage/4 >= maxFuelBarDecayRate){
+        if(defaulDecreaseValue + shop.fuelBar.precentage/4 >= maxFuelBarDecayRate){
             jetPackBarDecreaseValue = maxFuelBarDecayRate;
         }
         else{
@@ -89,7 +89,7 @@ public class JetpackBoost : MonoBehaviour {
 
     public void OnCoinCollect(int coinIndex) {
         // The argument is added as a coin count, not used as an index.
-        currentCoinNumber += coinIndex;
+        currentCoinNumber = CoinNumber.currentNumber + coinIndex;
         CoinNumber.setNumber(currentCoinNumber);
     }
 
@@ -101,8 +101,8 @@ public class JetpackBoost : MonoBehaviour {
     
         // Drain time is scaled by the new fill, e.g. 20 seconds at 50 percent becomes 10, keeping
         // the drain rate the same.
-        jetPackBarDecreaseValue = (jetPackBarDecreaseValue * jetPackBar.precentage) / 100;
+        float drainTime = (jetPackBarDecreaseValue * jetPackBar.precentage) / 100;
             
-            jetPackTween = DOTween.To(getJetPackBarPrecentage, setJetPackBarPrecentage,0, jetPackBarDecreaseValue).SetEase(Ease.Linear);
+            jetPackTween = DOTween.To(getJetPackBarPrecentage, setJetPackBarPrecentage,0, drainTime).SetEase(Ease.Linear);
     }
 }

@@ -288,14 +288,14 @@ public class RocketSantaFlyController : MonoBehaviour
     void CalcBonusCoins()
     {
         float yPos = Vector3.Distance(startPosition, new Vector3(0, transform.position.y, 0));
-        jetPack.CoinNumber.currentNumber += System.Convert.ToInt32(yPos/2);
+        jetPack.CoinNumber.setNumber(jetPack.CoinNumber.currentNumber + System.Convert.ToInt32(yPos/2));
     }
 
 	void FixedUpdate()
     {
         if (launched == true && !parachuteIsOpen)
         {
-            Vector3 posDire = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, transform.position.y));
+            Vector3 posDire = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Camera.main.WorldToScreenPoint(transform.position).y));
             posDire.z = 0;
             transform.position = Vector3.Lerp(transform.position, posDire, moveSpeed);
             Vector3 dir = (Camera.main.ScreenToWorldPoint(Input.mousePosition) - transform.position);

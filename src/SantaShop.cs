@@ -92,7 +92,7 @@ public class SantaShop : MonoBehaviour
             }
             else
             {
-                Currency.currentNumber -= price;
+                Currency.setNumber(Currency.currentNumber - price);
             }
         }
     }
