@@ -288,7 +288,7 @@ public class RocketSantaFlyController : MonoBehaviour
     void CalcBonusCoins()
     {
         float yPos = Vector3.Distance(startPosition, new Vector3(0, transform.position.y, 0));
-        jetPack.CoinNumber.setNumber(jetPack.CoinNumber.currentNumber + System.Convert.ToInt32(yPos/2));
+        jetPack.CoinNumber.currentNumber += System.Convert.ToInt32(yPos/2);
     }
 
 	void FixedUpdate()

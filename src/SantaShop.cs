@@ -92,7 +92,7 @@ public class SantaShop : MonoBehaviour
             }
             else
             {
-                Currency.setNumber(Currency.currentNumber - price);
+                Currency.currentNumber -= price;
             }
         }
     }

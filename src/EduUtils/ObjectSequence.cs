@@ -98,7 +98,16 @@ namespace EduUtils.Visual
     public class ObjectSequenceNumberDisplay : MonoBehaviour
     {
         public ObjectSequence[] numbers;
-        public int currentNumber;
+
+        [SerializeField]
+        private int number;
+
+        /// <summary>The number shown; writing it shows the new number.</summary>
+        public int currentNumber
+        {
+            get { return number; }
+            set { setNumber(value); }
+        }
 
         private void Start()
         {
@@ -111,7 +120,7 @@ namespace EduUtils.Visual
         /// </summary>
         public void setNumber(int number)
         {
-            currentNumber = number;
+            this.number = number;
             if (numbers == null)
             {
                 return;
