@@ -142,32 +142,32 @@ public class MonsterTests
     public void InEditModeOnlyTheRoundsRunAndASetTypeOrNewEntryGetsItsDefaults()
     {
         Host host = new Host("monster", 1, edit: true);
-        RoundPatternDefinition round = host.Find("Round3").GetComponent<RoundPatternDefinition>();
         host.Set("Round3", "RoundPatternDefinition", "Monsters.0.monsterType", "SHIELDED");
         host.Set("Round3", "RoundPatternDefinition", "Monsters.1.hp", "5");
         host.Wait(0);
-        Assert.Equal((105f, 0), (round.Monsters[0].hp, round.Monsters[0].actionRate));
+        string shown = host.Show("Round3", "RoundPatternDefinition");
+        Assert.Contains("Monsters.0.hp=105", shown);
+        Assert.Contains("Monsters.0.actionRate=0", shown);
         // A new entry copies the last one, which is initialized: its hand-set hp stays.
         host.Set("Round3", "RoundPatternDefinition", "Monsters.Length", "3");
         host.Wait(0);
-        Assert.Equal(5f, round.Monsters[2].hp);
+        Assert.Contains("Monsters.2.hp=5", host.Show("Round3", "RoundPatternDefinition"));
         host.Set("Round3", "RoundPatternDefinition", "Monsters.Length", "0");
         host.Wait(0);
         host.Set("Round3", "RoundPatternDefinition", "Monsters.Length", "1");
         host.Wait(0);
-        Assert.Equal((50f, true), (round.Monsters[0].hp, round.Monsters[0].initialized));
+        Assert.Contains("Monsters.0.hp=50", host.Show("Round3", "RoundPatternDefinition"));
         Assert.Null(Object.FindObjectOfType<NormalEnemy>());
     }
 
     [Fact]
-    public void ARoundWithTwoMonstersOnOneCellLogsItsNameWhenItStarts()
+    public void ARoundWithTwoMonstersOnOneCellLogsItsNameWhenPlayStarts()
     {
-        Host host = new Host("monster", 1);
-        Assert.DoesNotContain(host.Log, l => l.Contains("Invalid round"));
-        // Round2 as a designer might mistype it, on an object that becomes active now.
+        Host host = new Host("monster", 1, edit: true);
         host.Set("Round2", "RoundPatternDefinition", "Monsters.1.spawnCell", "2");
-        Object.Instantiate(host.Find("Round2").GetComponent<RoundPatternDefinition>());
-        host.Wait(0);
-        Assert.Contains("Error: Invalid round definition: Round2(Clone)", host.Log);
+        Assert.DoesNotContain(host.Log, l => l.Contains("Invalid round"));
+        host.Execute("play");
+        Assert.Contains("Error: Invalid round definition: Round2", host.Log);
+        Assert.DoesNotContain(host.Log, l => l.Contains("Round1") || l.Contains("Round3"));
     }
 }

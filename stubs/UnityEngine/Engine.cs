@@ -60,6 +60,14 @@ namespace UnityEngine
             foreach (MonoBehaviour b in behaviours.ToArray()) Activate(b);
         }
 
+        /// <summary>Leaves edit mode as the editor's Play button does: every behaviour starts afresh.</summary>
+        public static void Play()
+        {
+            Application.isPlaying = true;
+            awoken.Clear(); enabledCalled.Clear(); started.Clear();
+            foreach (MonoBehaviour b in behaviours.ToArray()) Activate(b);
+        }
+
         /// <summary>Keeps the object out of the scene, as a prefab: it gets no messages, its copies do.</summary>
         public static void MakePrefab(GameObject go)
         {
