@@ -336,6 +336,11 @@ public class ImpartiriiGameManager : CusomGameScript
 	    } while (CheckNumbers(deimpartit, levels[levelIndex].questionNumbersTerm2.currentNumber));
         // Integer division; exact here because of the loop above.
         total = deimpartit / levels[levelIndex].questionNumbersTerm2.currentNumber;
+        // The level may have been shown before: Init marks the skipped slots anew.
+        for (int i = 0; i < levels[levelIndex].asnwers.Length; i++)
+        {
+            levels[levelIndex].asnwers[i].skip = false;
+        }
         // Init fills the answer digits that correctAnswersIndex is read from below, so it must run
         // first.
         levels[levelIndex].question.Init();

@@ -104,10 +104,10 @@ public class ImpartiriiQuestion : MonoBehaviour {
 
 
             }
-            // Moves only slot 1 and hover 5; the position set on the last pass of the loop wins.
+            // Moves only slot 1 and its hovers; the position set on the last pass of the loop wins.
             termen3[1].transform.position = pozitieNumarResult;
-            hovers[5].transform.position = pozitieNumarResult;
-            badHovers[5].transform.position = pozitieNumarResult;
+            hovers[1].transform.position = pozitieNumarResult;
+            badHovers[1].transform.position = pozitieNumarResult;
         }
         // Every hover starts hidden; the game manager then shows the first one.
         for (int i = 0; i < badHovers.Length; i++)
