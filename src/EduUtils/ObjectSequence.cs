@@ -3,18 +3,28 @@ using UnityEngine;
 namespace EduUtils.Visual
 {
     /// <summary>
-    /// Shows exactly one of its transform's children (the current one) and hides the others.
+    /// Shows exactly one of its children (the current one) and hides the others.
     /// </summary>
     public class ObjectSequence : MonoBehaviour
     {
         [SerializeField]
         private uint currentChildIndex;
 
-        /// <summary>The transform's children, in order.</summary>
+        /// <summary>
+        /// The children as set in the inspector, when set: objects parented to the sequence besides
+        /// them (a station on a grid cell, a train's buttons) are left alone.
+        /// </summary>
+        public GameObject[] items;
+
+        /// <summary>The items if set, else the transform's children, in order.</summary>
         public GameObject[] children
         {
             get
             {
+                if (items != null && items.Length > 0)
+                {
+                    return items;
+                }
                 GameObject[] result = new GameObject[transform.childCount];
                 for (int i = 0; i < result.Length; i++)
                 {
@@ -31,11 +41,8 @@ namespace EduUtils.Visual
         {
             get
             {
-                if (currentChildIndex >= transform.childCount)
-                {
-                    return null;
-                }
-                return transform.GetChild((int)currentChildIndex).gameObject;
+                GameObject[] all = children;
+                return currentChildIndex >= all.Length ? null : all[currentChildIndex];
             }
         }
 
@@ -56,10 +63,10 @@ namespace EduUtils.Visual
         /// <summary>Shows the child at index at once and hides the others.</summary>
         public void setCurrentChildIndex(uint index)
         {
-            if (index >= transform.childCount)
+            if (index >= children.Length)
             {
                 throw new System.ArgumentOutOfRangeException("index", index,
-                    name + " has " + transform.childCount + " children.");
+                    name + " has " + children.Length + " children.");
             }
             currentChildIndex = index;
             showCurrent();
@@ -67,7 +74,7 @@ namespace EduUtils.Visual
 
         public void setRandomCurrentChildIndex()
         {
-            setCurrentChildIndex(Random.Range(0, transform.childCount));
+            setCurrentChildIndex(Random.Range(0, children.Length));
         }
 
         /// <summary>The T component on the current child.</summary>
@@ -79,9 +86,10 @@ namespace EduUtils.Visual
 
         private void showCurrent()
         {
-            for (int i = 0; i < transform.childCount; i++)
+            GameObject[] all = children;
+            for (int i = 0; i < all.Length; i++)
             {
-                GameObject child = transform.GetChild(i).gameObject;
+                GameObject child = all[i];
                 bool shown = i == currentChildIndex;
                 if (child.activeSelf != shown)
                 {

@@ -168,6 +168,8 @@ namespace UnityEngine
             return d > 0.999999f ? 0 : (float)(Math.Acos(d) * 2 * Mathf.Rad2Deg);
         }
 
+        /// <summary>Unit length, as the Transform keeps its rotations; a unit quaternion is left as it is.</summary>
+        public static Quaternion Normalize(Quaternion q) => Math.Abs(Dot(q, q) - 1) < 1e-5f ? q : q.Normalized();
         Quaternion Normalized()
         {
             float n = (float)Math.Sqrt(x * x + y * y + z * z + w * w);
