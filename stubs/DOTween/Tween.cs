@@ -10,17 +10,10 @@ namespace DG.Tweening
     public delegate T DOGetter<out T>();
     public delegate void DOSetter<in T>(T value);
 
-    /// <summary>Easing curves. Only Linear is used by the game; every value is treated linearly.</summary>
+    /// <summary>Easing curves: the games use only Linear.</summary>
     public enum Ease
     {
-        Unset,
-        Linear,
-        InSine,
-        OutSine,
-        InOutSine,
-        InQuad,
-        OutQuad,
-        InOutQuad
+        Linear
     }
 
     /// <summary>Restart begins every loop at the start value; Yoyo goes back and forth.</summary>

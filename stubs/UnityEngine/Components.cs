@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public bool orthographic = true;
         public float orthographicSize = 5f;
-        public Color backgroundColor = Color.black;
 
         /// <summary>The enabled camera tagged MainCamera.</summary>
         public static Camera main
@@ -87,7 +86,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
     public class LineRenderer : Renderer
@@ -109,8 +107,6 @@ namespace UnityEngine
             for (int i = 0; i < positions.Length && i < points.Count; i++) points[i] = positions[i];
         }
 
-        public void SetPosition(int index, Vector3 position) => points[index] = position;
-        public Vector3 GetPosition(int index) => points[index];
     }
 
     /// <summary>Remembers the state it was told to play.</summary>
@@ -130,7 +126,6 @@ namespace UnityEngine
         public bool isPlaying => playedAt >= 0 && (loop || Time.time < playedAt + duration);
         public void Play() => playedAt = Time.time;
         public void Stop() => playedAt = -1;
-        public bool IsAlive() => isPlaying;
     }
 
     public class AudioClip : Object
@@ -152,17 +147,11 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public bool playOnAwake = true;
         public float volume = 1f;
         [System.NonSerialized] float playedAt = -1;
 
         public bool isPlaying => clip != null && playedAt >= 0 && (loop || Time.time < playedAt + clip.length);
         public void Play() => playedAt = Time.time;
         public void Stop() => playedAt = -1;
-        public void PlayOneShot(AudioClip c)
-        {
-            clip = c;
-            Play();
-        }
     }
 }

@@ -43,7 +43,7 @@ namespace UnityEngine
             coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
             loading = 0;
             version++;
-            time = 0; Time.frameCount = 0;
+            time = 0;
             Application.isPlaying = !editMode;
             Application.isEditor = editMode;
             Random.InitState(seed);
@@ -124,7 +124,6 @@ namespace UnityEngine
             ProcessDestroys();
             Input.EndFrame();
             time += FrameTime;
-            Time.frameCount++;
         }
 
         internal static void Register(GameObject go)
@@ -422,8 +421,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void CancelInvoke(MonoBehaviour owner, string method) => invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method) => invokes.Exists(i => i.owner == owner && i.method == method);
 
         // ---- Instantiate ----
 
@@ -550,10 +547,6 @@ namespace UnityEngine
     {
         public static float time => (float)Engine.time;
         public static float deltaTime { get; internal set; } = Engine.FrameTime;
-        public static float fixedDeltaTime => Engine.FrameTime;
-        public static float unscaledDeltaTime => deltaTime;
-        public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get; internal set; }
     }
 
     public static class Application
@@ -562,7 +555,6 @@ namespace UnityEngine
         public static bool isEditor { get; internal set; }
         public static event Action<string, string, LogType> logMessageReceived;
         internal static void Log(string message, string stack, LogType type) => logMessageReceived?.Invoke(message, stack, type);
-        public static void Quit() { }
     }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -574,8 +566,6 @@ namespace UnityEngine
         public static void LogWarning(object message) => Write("Warning: " + message, LogType.Warning);
         public static void LogError(object message) => Write("Error: " + message, LogType.Error);
         public static void LogException(Exception e) => Write("Exception: " + e.GetType().Name + ": " + e.Message + " " + FirstFrame(e), LogType.Exception);
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
 
         static string FirstFrame(Exception e)
         {

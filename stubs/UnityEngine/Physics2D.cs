@@ -12,13 +12,7 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float gravityScale = 1f;
-        public float angularVelocity;
         public RigidbodyType2D bodyType;
-        public bool simulated = true;
-        public bool isKinematic { get { return bodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
-        public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
-        public void MovePosition(Vector2 p) => position = p;
-        public void AddForce(Vector2 force) => velocity += force;
     }
 
     public class Collider2D : Behaviour
@@ -110,7 +104,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public Rigidbody2D rigidbody => collider.attachedRigidbody;
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
@@ -119,9 +112,7 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
-        public float fraction { get; internal set; }
         public Collider2D collider { get; internal set; }
         public Transform transform => collider == null ? null : collider.transform;
         public Rigidbody2D rigidbody => collider == null ? null : collider.attachedRigidbody;
@@ -134,7 +125,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string name) => Array.IndexOf(ProjectSettings.Layers, name);
-        public static string LayerToName(int layer) => layer >= 0 && layer < ProjectSettings.Layers.Length ? ProjectSettings.Layers[layer] : "";
         public static int GetMask(params string[] names)
         {
             int mask = 0;
@@ -158,7 +148,6 @@ namespace UnityEngine
     public static class Physics2D
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = ~0;
         public static Vector2 gravity = new Vector2(0, -9.81f);
         static readonly bool[,] ignored = new bool[32, 32];
         static readonly Dictionary<(Collider2D, Collider2D), bool> contacts = new Dictionary<(Collider2D, Collider2D), bool>();
@@ -175,8 +164,6 @@ namespace UnityEngine
             ignored[a, b] = ignore;
             ignored[b, a] = ignore;
         }
-
-        public static bool GetIgnoreLayerCollision(int a, int b) => ignored[a, b];
 
         static List<Collider2D> live = new List<Collider2D>();
         static int liveVersion = -1;
@@ -208,7 +195,7 @@ namespace UnityEngine
             {
                 if (!go.activeInHierarchy) continue;
                 Rigidbody2D rb = go.GetComponent<Rigidbody2D>();
-                if (rb == null || !rb.simulated || rb.bodyType == RigidbodyType2D.Static) continue;
+                if (rb == null || rb.bodyType == RigidbodyType2D.Static) continue;
                 if (rb.bodyType == RigidbodyType2D.Dynamic) rb.velocity += gravity * rb.gravityScale * dt;
                 go.transform.position += (Vector3)(rb.velocity * dt);
             }
@@ -255,7 +242,7 @@ namespace UnityEngine
         static void Tell(Collider2D self, Collider2D other, bool trigger, string phase)
         {
             if (self.destroyed) return;
-            object arg = trigger ? (object)other : new Collision2D { collider = other, otherCollider = self };
+            object arg = trigger ? (object)other : new Collision2D { collider = other };
             string message = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
             Engine.SendToObject(self.gameObject, message, arg);
             Rigidbody2D rb = self.attachedRigidbody;
@@ -273,18 +260,18 @@ namespace UnityEngine
             {
                 if (!InMask(c, layerMask)) continue;
                 Bounds b = c.bounds;
-                if (!Slab(origin, d, b, out float t, out Vector2 normal) || t > distance || t >= bestT) continue;
+                if (!Slab(origin, d, b, out float t) || t > distance || t >= bestT) continue;
                 bestT = t;
-                best = new RaycastHit2D { collider = c, point = origin + d * t, normal = normal, distance = t, fraction = float.IsInfinity(distance) ? 0 : t / distance };
+                best = new RaycastHit2D { collider = c, point = origin + d * t, distance = t };
             }
             return best;
         }
 
         /// <summary>Ray against box; a ray that starts inside hits at once, at its origin.</summary>
-        static bool Slab(Vector2 o, Vector2 d, Bounds b, out float t, out Vector2 normal)
+        static bool Slab(Vector2 o, Vector2 d, Bounds b, out float t)
         {
-            t = 0; normal = Vector2.zero;
-            if (b.Contains(o)) { normal = -d; return true; }
+            t = 0;
+            if (b.Contains(o)) return true;
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
             for (int axis = 0; axis < 2; axis++)
             {
@@ -296,8 +283,7 @@ namespace UnityEngine
                     continue;
                 }
                 float t1 = (lo - oa) / da, t2 = (hi - oa) / da;
-                Vector2 n = axis == 0 ? new Vector2(-Math.Sign(da), 0) : new Vector2(0, -Math.Sign(da));
-                if (Math.Min(t1, t2) > tmin) { tmin = Math.Min(t1, t2); normal = n; }
+                tmin = Math.Max(tmin, Math.Min(t1, t2));
                 tmax = Math.Min(tmax, Math.Max(t1, t2));
             }
             if (tmin > tmax || tmax < 0) return false;
