@@ -80,28 +80,26 @@ namespace DG.Tweening
 
         public static Tweener DOMoveY(this Transform target, float endValue, float duration)
         {
-            return Make(target, duration, () =>
-            {
-                float start = target.position.y;
-                return p =>
-                {
-                    Vector3 position = target.position;
-                    position.y = Lerp(start, endValue, p);
-                    target.position = position;
-                };
-            });
+            return MoveY(target, endValue, duration, false);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
+            return MoveY(target, endValue, duration, true);
+        }
+
+        /// <summary>Tweens only the y of the position (local or world), leaving x and z free.</summary>
+        static Tweener MoveY(Transform target, float endValue, float duration, bool local)
+        {
             return Make(target, duration, () =>
             {
-                float start = target.localPosition.y;
+                float start = local ? target.localPosition.y : target.position.y;
                 return p =>
                 {
-                    Vector3 position = target.localPosition;
+                    Vector3 position = local ? target.localPosition : target.position;
                     position.y = Lerp(start, endValue, p);
-                    target.localPosition = position;
+                    if (local) target.localPosition = position;
+                    else target.position = position;
                 };
             });
         }
