@@ -225,6 +225,8 @@ public class TetrisItem : MonoBehaviour
         Input.GetKeyUp(KeyCode.D) ||
         Input.GetKeyUp(KeyCode.LeftArrow) ||
         Input.GetKeyUp(KeyCode.A) ||
+        Input.GetKeyUp(KeyCode.DownArrow) ||
+        Input.GetKeyUp(KeyCode.S) ||
         Input.GetKeyUp(KeyCode.UpArrow) ||
         Input.GetKeyUp(KeyCode.W) ||
         Input.GetKeyUp(KeyCode.Space)

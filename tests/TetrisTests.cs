@@ -118,6 +118,18 @@ public class TetrisTests
     }
 
     [Fact]
+    public void EachDownTapMovesThePieceOneRow()
+    {
+        Host host = new Host("tetris", 3);
+        host.Wait(0.1f);
+        TetrisItem p = Piece;
+        float y = p.transform.position.y;
+        host.Key("DownArrow");
+        host.Key("S");
+        Assert.Equal(y - 2, p.transform.position.y);
+    }
+
+    [Fact]
     public void PiecesLeftToFallPileUpAboveTheTopAndLose()
     {
         Host host = new Host("tetris", 1);
