@@ -127,6 +127,8 @@ public class TetrisTests
         host.Key("DownArrow");
         host.Key("S");
         Assert.Equal(y - 2, p.transform.position.y);
+        // The inspector, and so show, leaves out the two-dimensional grid.
+        Assert.Contains("gridWidth=10", host.Show("SCRIPT", "Tetris"));
     }
 
     [Fact]
