@@ -151,7 +151,7 @@ public class TrainValleyTests
     }
 
     [Fact]
-    public void InEditModeSettingACellsObstacleTypePlacesOrRemovesItAndNothingElseRuns()
+    public void InEditModeSettingACellsObstacleTypePlacesOrRemovesItAndPlayRunsOnlyTheEditedLevelsCopy()
     {
         Host host = new Host("train-valley", 0, edit: true);
         host.Set("Level1/Grid/Cell0_0", "TrainCell", "currentObstacleType", "ROCK");
@@ -161,5 +161,10 @@ public class TrainValleyTests
         host.Wait(0.02f);
         Assert.DoesNotContain("Rock", host.Show("Level1/Grid/Cell1_5"));
         Assert.Empty(Object.FindObjectsOfType<Station>());
+        host.Execute("play");
+        host.Wait(2);
+        Assert.NotEmpty(Object.FindObjectsOfType<Station>());
+        Assert.All(Object.FindObjectsOfType<Station>(), s => Assert.Equal("Level1(Clone)", s.transform.root.name));
+        Assert.Contains("Rock(Clone)", host.Show("Level1(Clone)/Grid/Cell0_0"));
     }
 }

@@ -10,7 +10,7 @@ using Obstacle = TrainCell.ShapeObstacleType;
 /// palette's pieces (variant n is item n + 1). Each level's two spawn points lie on one row and
 /// face each other, as trains never turn: straight track joins the stations. In edit mode the
 /// level prefabs stand open in the scene, as the editor shows a prefab being edited, so that a
-/// cell's obstacle can be set (Level1/Grid/Cell0_0).
+/// cell's obstacle can be set (Level1/Grid/Cell0_0); play closes them again.
 /// </summary>
 public static class TrainValleyScene
 {
@@ -61,6 +61,7 @@ public static class TrainValleyScene
     {
         TrainValleyLevelManager level = Add<TrainValleyLevelManager>("Level" + n);
         if (Application.isPlaying) Engine.MakePrefab(level.gameObject);
+        else Host.Opened.Add(level.gameObject);
         Transform root = level.transform;
         level.MaxProcessedTrains = trains;
         level.CoinSequence = Number("Coins", 3, -9, 5.3f, root);
