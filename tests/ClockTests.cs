@@ -12,7 +12,7 @@ public class ClockTests
     static void Point(Host host, float deg)
     {
         Vector3 c = Game().acMinut.transform.position;
-        host.Point(c.x + 1.5f * Mathf.Cos(deg * Mathf.Deg2Rad), c.y + 1.5f * Mathf.Sin(deg * Mathf.Deg2Rad));
+        host.Point(c.x + 1.5f * (float)System.Math.Cos(deg * Mathf.Deg2Rad), c.y + 1.5f * (float)System.Math.Sin(deg * Mathf.Deg2Rad));
     }
 
     /// <summary>Clicks the dial where the minute hand stands, turns it clockwise by 5-minute steps, clicks again.</summary>

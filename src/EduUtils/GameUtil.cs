@@ -149,8 +149,6 @@ namespace EduUtils.GameUtil
         }
 
         public static GridPoint operator +(GridPoint a, GridPoint b) => new GridPoint(a.x + b.x, a.y + b.y);
-
-        public override string ToString() => "(" + x + ", " + y + ")";
     }
 
     /// <summary>

@@ -3,16 +3,14 @@ using UnityEngine;
 
 namespace EduUtils.Sound
 {
-    /// <summary>A clip registered with the SoundManager, with its channel name.</summary>
+    /// <summary>A clip registered with the SoundManager.</summary>
     public class SoundClip
     {
         public readonly AudioClip clip;
-        public readonly string channel;
 
-        public SoundClip(AudioClip clip, string channel)
+        public SoundClip(AudioClip clip)
         {
             this.clip = clip;
-            this.channel = channel;
         }
     }
 
@@ -72,7 +70,7 @@ namespace EduUtils.Sound
             return instance;
         }
 
-        public SoundClip addSound(AudioClip clip, string channel) => new SoundClip(clip, channel);
+        public SoundClip addSound(AudioClip clip, string channel) => new SoundClip(clip);
 
         /// <summary>Plays the sound; a missing clip plays nothing.</summary>
         public AudibleSound Play(SoundClip sound)

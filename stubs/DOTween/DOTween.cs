@@ -22,13 +22,13 @@ namespace DG.Tweening
             }));
         }
 
-        /// <summary>True while a live tween has this id (compared with Equals) or this target.</summary>
-        public static bool IsTweening(object targetOrId)
+        /// <summary>True while a live tween has this id (compared with Equals).</summary>
+        public static bool IsTweening(object id)
         {
             DropTweensOfDestroyedRunner();
             foreach (Tween t in tweens)
             {
-                if (t.alive && t.TargetAlive && (Equals(t.id, targetOrId) || (t.target != null && ReferenceEquals(t.target, targetOrId))))
+                if (t.alive && t.TargetAlive && Equals(t.id, id))
                 {
                     return true;
                 }
@@ -36,15 +36,13 @@ namespace DG.Tweening
             return false;
         }
 
-        /// <summary>Kills every tween without completing it; returns how many were killed.</summary>
-        public static int KillAll(bool complete = false)
+        /// <summary>Kills every tween without completing it.</summary>
+        public static void KillAll()
         {
-            Tween[] all = tweens.ToArray();
-            foreach (Tween t in all)
+            foreach (Tween t in tweens.ToArray())
             {
-                t.KillTween(complete);
+                Remove(t);
             }
-            return all.Length;
         }
 
         internal static T Add<T>(T tween) where T : Tween

@@ -9,21 +9,17 @@ namespace DG.Tweening
 {
     public static class TweenSettingsExtensions
     {
-        /// <summary>Sets the ease; every ease is played linearly.</summary>
+        /// <summary>Takes the ease and leaves it: every ease is played linearly.</summary>
         public static T SetEase<T>(this T t, Ease ease) where T : Tween
         {
-            t.ease = ease;
             return t;
         }
 
-        /// <summary>Plays the tween loops times (-1 = endless). Ignored once the tween has started.</summary>
+        /// <summary>Plays the tween loops times (-1 = endless).</summary>
         public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
         {
-            if (!t.started)
-            {
-                t.loops = loops < 0 ? -1 : Math.Max(loops, 1);
-                t.loopType = loopType;
-            }
+            t.loops = loops < 0 ? -1 : Math.Max(loops, 1);
+            t.loopType = loopType;
             return t;
         }
 
@@ -34,13 +30,10 @@ namespace DG.Tweening
             return t;
         }
 
-        /// <summary>Waits delay seconds before the first loop. Ignored once the tween has started.</summary>
+        /// <summary>Waits delay seconds before the first loop.</summary>
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         {
-            if (!t.started)
-            {
-                t.delay = delay;
-            }
+            t.delay = delay;
             return t;
         }
 
@@ -55,14 +48,14 @@ namespace DG.Tweening
     public static class TweenExtensions
     {
         /// <summary>
-        /// Stops the tween. With complete it first jumps to the end value and calls OnComplete
-        /// (not for endless loops). A null or already dead tween is ignored.
+        /// Stops the tween without completing it; complete is taken and left (the games pass
+        /// false). A null or already dead tween is ignored.
         /// </summary>
         public static void Kill(this Tween t, bool complete = false)
         {
             if (t != null)
             {
-                t.KillTween(complete);
+                DOTween.Remove(t);
             }
         }
     }
@@ -137,7 +130,7 @@ namespace DG.Tweening
 
         /// <summary>
         /// Moves localPosition to endValue in numJumps arcs of height jumpPower above the
-        /// straight path.
+        /// straight path. snapping is taken and left: the positions are never rounded.
         /// </summary>
         public static Tweener DOLocalJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
         {
@@ -151,10 +144,6 @@ namespace DG.Tweening
                     float arc = p * jumps;
                     arc -= (float)Math.Floor(arc);
                     position.y += jumpPower * 4f * arc * (1f - arc);
-                    if (snapping)
-                    {
-                        position = new Vector3((float)Math.Round(position.x), (float)Math.Round(position.y), (float)Math.Round(position.z));
-                    }
                     target.localPosition = position;
                 };
             });

@@ -39,7 +39,6 @@ namespace DG.Tweening
         internal float delay;
         internal int loops = 1;
         internal LoopType loopType = LoopType.Restart;
-        internal Ease ease = Ease.Linear;
         internal TweenCallback onComplete;
 
         // What the tween animates: target is checked for destruction (when hasTarget), and
@@ -97,22 +96,6 @@ namespace DG.Tweening
                 return;
             }
             apply(ProgressAt(elapsed));
-        }
-
-        /// <summary>Stops the tween; with complete it first jumps to the end and calls OnComplete.</summary>
-        internal void KillTween(bool complete)
-        {
-            if (!alive)
-            {
-                return;
-            }
-            if (complete && loops >= 0 && TargetAlive)
-            {
-                Start();
-                Finish();
-                return;
-            }
-            DOTween.Remove(this);
         }
 
         void Start()

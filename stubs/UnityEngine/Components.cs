@@ -7,7 +7,6 @@ namespace UnityEngine
     /// <summary>Orthographic: maps screen pixels to world units around its position.</summary>
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         /// <summary>The enabled camera tagged MainCamera.</summary>
@@ -46,8 +45,6 @@ namespace UnityEngine
         }
     }
 
-    public class Texture : Object { }
-
     public class Sprite : Object
     {
         public static Sprite Create(string name)
@@ -60,9 +57,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Color color = Color.white;
         public Vector2 mainTextureOffset;
-        public Texture mainTexture;
     }
 
     public class Renderer : Component
@@ -116,27 +111,19 @@ namespace UnityEngine
         public void Play(string stateName) => currentState = stateName;
     }
 
-    /// <summary>Plays for its duration from the moment it is told to.</summary>
+    /// <summary>Only its duration, which ParticleSystemCleaner waits for.</summary>
     public class ParticleSystem : Component
     {
         public float duration = 1f;
-        public bool loop;
-        [System.NonSerialized] float playedAt = -1;
-
-        public bool isPlaying => playedAt >= 0 && (loop || Time.time < playedAt + duration);
-        public void Play() => playedAt = Time.time;
-        public void Stop() => playedAt = -1;
     }
 
     public class AudioClip : Object
     {
         public float length { get; private set; }
-        public int samples { get; private set; }
-        public int frequency { get; private set; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            AudioClip clip = new AudioClip { samples = lengthSamples, frequency = frequency, length = (float)lengthSamples / frequency };
+            AudioClip clip = new AudioClip { length = (float)lengthSamples / frequency };
             clip.name = name;
             return clip;
         }
@@ -147,7 +134,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1f;
         [System.NonSerialized] float playedAt = -1;
 
         public bool isPlaying => clip != null && playedAt >= 0 && (loop || Time.time < playedAt + clip.length);

@@ -587,11 +587,9 @@ namespace UnityEngine
         public static int height { get; set; } = 720;
     }
 
-    /// <summary>The project's layer and tag names, as its Unity project settings hold them.</summary>
+    /// <summary>The project's layer names, as its Unity project settings hold them.</summary>
     public static class ProjectSettings
     {
         public static readonly string[] Layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Bullet", "Train" };
-        public static readonly string[] Tags = { "Untagged", "Respawn", "Finish", "EditorOnly", "MainCamera", "Player", "GameController",
-            "coin", "gift", "fuel", "laser", "rail", "station", "train", "trailer" };
     }
 }

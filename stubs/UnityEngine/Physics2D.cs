@@ -38,8 +38,6 @@ namespace UnityEngine
 
         internal bool Live => !destroyed && enabled && gameObject.activeInHierarchy && Engine.InScene(gameObject);
 
-        public bool OverlapPoint(Vector2 point) => bounds.Contains(point);
-
         /// <summary>Colliders overlapping this one, filtered as Unity's contact filter does (triggers only with useTriggers).</summary>
         public int OverlapCollider(ContactFilter2D filter, Collider2D[] results)
         {
@@ -104,9 +102,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
     }
 
     public struct RaycastHit2D
@@ -114,15 +109,12 @@ namespace UnityEngine
         public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
         public Collider2D collider { get; internal set; }
-        public Transform transform => collider == null ? null : collider.transform;
-        public Rigidbody2D rigidbody => collider == null ? null : collider.attachedRigidbody;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public struct LayerMask
     {
         public int value;
-        public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string name) => Array.IndexOf(ProjectSettings.Layers, name);
         public static int GetMask(params string[] names)
@@ -311,12 +303,6 @@ namespace UnityEngine
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers)
         {
             return All().FindAll(c => InMask(c, layerMask) && c.bounds.Contains(point)).ToArray();
-        }
-
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
-        {
-            Collider2D[] all = OverlapPointAll(point, layerMask);
-            return all.Length > 0 ? all[0] : null;
         }
     }
 }
