@@ -15,11 +15,14 @@ namespace EduUtils.Common
 
         public T this[int index]
         {
-            get => array[index];
-            set => array[index] = value;
+            get { return array[index]; }
+            set { array[index] = value; }
         }
 
-        public int Length => array == null ? 0 : array.Length;
+        public int Length
+        {
+            get { return array == null ? 0 : array.Length; }
+        }
     }
 
     public static class ArrayUtils

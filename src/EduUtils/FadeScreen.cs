@@ -102,7 +102,10 @@ namespace EduUtils.Visual.FadeScreen
         }
 
         // A small tolerance keeps float sums of Time.deltaTime from costing an extra frame.
-        private bool done(float duration) => elapsed + 0.0001f >= duration;
+        private bool done(float duration)
+        {
+            return elapsed + 0.0001f >= duration;
+        }
 
         private float progress(float duration)
         {

@@ -29,7 +29,10 @@ namespace EduUtils.GameUtil
             this.max = max;
         }
 
-        public bool hasNumbersLeft() => numbersLeft().Count > 0;
+        public bool hasNumbersLeft()
+        {
+            return numbersLeft().Count > 0;
+        }
 
         /// <summary>Makes every number drawable again and clears the blocks.</summary>
         public void Reset()
@@ -39,7 +42,10 @@ namespace EduUtils.GameUtil
         }
 
         /// <summary>The number is never drawn until the next Reset.</summary>
-        public void addBlock(int n) => blocked.Add(n);
+        public void addBlock(int n)
+        {
+            blocked.Add(n);
+        }
 
         internal List<int> numbersLeft()
         {
@@ -54,10 +60,16 @@ namespace EduUtils.GameUtil
             return left;
         }
 
-        internal void markDrawn(int n) => drawn.Add(n);
+        internal void markDrawn(int n)
+        {
+            drawn.Add(n);
+        }
 
         /// <summary>Forgets the drawn numbers but keeps the blocks (the automatic reset).</summary>
-        internal void clearDrawn() => drawn.Clear();
+        internal void clearDrawn()
+        {
+            drawn.Clear();
+        }
     }
 
     /// <summary>
@@ -84,7 +96,10 @@ namespace EduUtils.GameUtil
             this.autoReset = autoReset;
         }
 
-        public int getRandom() => getRandom(autoReset);
+        public int getRandom()
+        {
+            return getRandom(autoReset);
+        }
 
         /// <summary>
         /// Draws a number not drawn since the last reset and not blocked. When none is left it
@@ -148,7 +163,10 @@ namespace EduUtils.GameUtil
             this.y = y;
         }
 
-        public static GridPoint operator +(GridPoint a, GridPoint b) => new GridPoint(a.x + b.x, a.y + b.y);
+        public static GridPoint operator +(GridPoint a, GridPoint b)
+        {
+            return new GridPoint(a.x + b.x, a.y + b.y);
+        }
     }
 
     /// <summary>
@@ -161,7 +179,10 @@ namespace EduUtils.GameUtil
     {
         public TArray[] rows;
 
-        public TArray this[int x] => rows[x];
+        public TArray this[int x]
+        {
+            get { return rows[x]; }
+        }
 
         public IEnumerator<TCell> GetEnumerator()
         {
@@ -182,7 +203,10 @@ namespace EduUtils.GameUtil
             }
         }
 
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
 
         /// <summary>True when the cell is in the grid and a row follows its row.</summary>
         public bool hasBelow(TCell cell)
@@ -191,7 +215,10 @@ namespace EduUtils.GameUtil
             return find(cell, out p) && p.x + 1 < rows.Length;
         }
 
-        public GridPoint getPositionBelow(TCell cell) => getPositionOfDirectChild(cell) + new GridPoint(1, 0);
+        public GridPoint getPositionBelow(TCell cell)
+        {
+            return getPositionOfDirectChild(cell) + new GridPoint(1, 0);
+        }
 
         /// <summary>The row and column of a cell of this grid.</summary>
         public GridPoint getPositionOfDirectChild(TCell cell)

@@ -34,7 +34,10 @@ namespace EduUtils.Visual
             }
         }
 
-        public uint CurrentChildIndex => currentChildIndex;
+        public uint CurrentChildIndex
+        {
+            get { return currentChildIndex; }
+        }
 
         /// <summary>The shown child (null if the index is outside the children).</summary>
         public GameObject CurrentChild

@@ -70,7 +70,11 @@ namespace EduUtils.Sound
             return instance;
         }
 
-        public SoundClip addSound(AudioClip clip, string channel) => new SoundClip(clip);
+        /// <summary>The channel is not kept: every clip plays alike.</summary>
+        public SoundClip addSound(AudioClip clip, string channel)
+        {
+            return new SoundClip(clip);
+        }
 
         /// <summary>Plays the sound; a missing clip plays nothing.</summary>
         public AudibleSound Play(SoundClip sound)
