@@ -155,10 +155,8 @@ public class TrainValleyTests
     {
         Host host = new Host("train-valley", 0, edit: true);
         host.Set("Level1/Grid/Cell0_0", "TrainCell", "currentObstacleType", "ROCK");
-        host.Wait(1);
         Assert.Contains("Rock(Clone)", host.Show("Level1/Grid/Cell0_0"));
         host.Set("Level1/Grid/Cell1_5", "TrainCell", "currentObstacleType", "NONE");
-        host.Wait(0.02f);
         Assert.DoesNotContain("Rock", host.Show("Level1/Grid/Cell1_5"));
         Assert.Empty(Object.FindObjectsOfType<Station>());
         host.Execute("play");
