@@ -213,6 +213,7 @@ public class BottleVolumeGameManager : CusomGameScript
         else
         {
             // Timp pentru șters click/userinput, să nu deranjeze utilizator la schimbarea întrebării
+            canClick = false;
             Invoke("WaitToCanClick", goodPut ? 1f : 0);
         }
 

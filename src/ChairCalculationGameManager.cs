@@ -59,7 +59,7 @@ public class ChairCalculationGameManager : CusomGameScript {
     }
     void doFadeScreen(FadeScreen target, FadeState state)
     {
-        if (state == FadeState.INVISIBLE)
+        if (state == FadeState.VISIBLE)
         {
             PutQuestion();
         }

@@ -176,6 +176,9 @@ public class ClockTimeGameManager : CusomGameScript
     void PutQuestion()
     {
         asked++;
+        // A new question has no wrong time checked yet.
+        lastMinute = -1;
+        lastOra = -1;
 
         acMinut.ResetClock();
         string oraS = string.Empty;
@@ -203,8 +206,8 @@ public class ClockTimeGameManager : CusomGameScript
             }
 
             // An hour tens digit of 2 restricts the ones digit to the numberWithRestriction
-            // values; if the tens digit is not 2, the minute tens digit after it loses its
-            // restriction.
+            // values, and any other tens digit lifts that; if the tens digit is not 2, the minute
+            // tens digit after it loses its restriction.
             if (i == 0 || i == 1) // Logică doar pentru ora
             {
                 if (targetNr == 2)
@@ -220,6 +223,10 @@ public class ClockTimeGameManager : CusomGameScript
                     {
                         digitalNumbers[i + 1].haveRestriction = true;
                     }
+                }
+                else if (i == 0)
+                {
+                    digitalNumbers[i + 1].haveRestriction = false;
                 }
             }
 

@@ -303,9 +303,8 @@ public class MonsterGameManager : CusomGameScript
 			} else {
 				DestroyButton.gameObject.SetActive(false);
 			}
-			// A two-digit count needs its second digit moved right; this reads
-			// projectileStartCount, not the live bullet count.
-			if(projectileStartCount >= 10){
+			// A two-digit count needs its second digit moved right.
+			if(ProjectileCountSequence.currentNumber >= 10){
 				ProjectileCountSequence.numbers[1].transform.localPosition = new Vector3(0.1939998f, -0.612f, 0);
 			} else {
 				ProjectileCountSequence.numbers[1].transform.localPosition = new Vector3(0f, -0.612f, 0);
@@ -448,12 +447,12 @@ public class MonsterGameManager : CusomGameScript
 		hitNumberTemp.DOScale (0.5380653f, 0.15f).SetEase (Ease.Linear).SetDelay (0.155f);
 		GameObject.Destroy(hitNumberTemp.gameObject, 0.32f);
 		// bonusPoint counts every hit, but is compared against thresholds only while the combo is
-		// above ten; it must equal the threshold exactly at that moment.
+		// above ten; a threshold passed at a lower combo is given at the next hit above ten.
 		bonusPoint++;
 		if (comboCounter > 10) {
 			points += 1 + pointsMultiplier;
-			// currentBonus must stay below bonusArr.Length, or indexing here throws.
-			if (bonusPoint == bonusArr [currentBonus]) {
+			// Once every threshold is given, no more bonuses come.
+			if (currentBonus < bonusArr.Length && bonusPoint >= bonusArr [currentBonus]) {
                 GiveBonus();
 				currentBonus++;
 			}

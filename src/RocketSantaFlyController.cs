@@ -272,7 +272,7 @@ public class RocketSantaFlyController : MonoBehaviour
         // both bars are empty.
         if(jetPack.jetPackBar.precentage <= 0 && jetPack.boostBar.precentage <= 0)
         {
-            if(SoundEvent != null){
+            if(SoundEvent != null && RocketSmoke.gameObject.activeSelf){
                 SoundEvent(0, true);
             }
             if(RocketSmoke.gameObject.activeSelf){
@@ -287,7 +287,7 @@ public class RocketSantaFlyController : MonoBehaviour
     /// </summary>
     void CalcBonusCoins()
     {
-        float yPos = Vector3.Distance(startPosition, new Vector3(0, transform.position.y, 0));
+        float yPos = Vector3.Distance(startPosition, new Vector3(startPosition.x, transform.position.y, startPosition.z));
         jetPack.CoinNumber.currentNumber += System.Convert.ToInt32(yPos/2);
     }
 
@@ -345,7 +345,8 @@ public class RocketSantaFlyController : MonoBehaviour
                 {
                     return;
                 }
-                if(SoundEvent != null){
+                // The boost sound is stopped once, when the smoke goes out, so collect sounds play on.
+                if(SoundEvent != null && RocketSmoke.gameObject.activeSelf){
                     SoundEvent(0, true);
                 }
 				RocketSmoke.gameObject.SetActive(false);

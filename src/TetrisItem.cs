@@ -131,14 +131,6 @@ public class TetrisItem : MonoBehaviour
         thisTransform.position += new Vector3(0, -1.0f * moveUnit, 0);
         if (!CheckIfValidPosition())
         {
-            // A piece that cannot move down while part of it is above the top row ends the game.
-            if (mainScript.CheckIsAboveGrid(thisTransform))
-            {
-                mainScript.GameOver();
-                enabled = false;
-                return;
-            }
-
             for (int i = 0; i < transform.childCount; i++)
             {
                 SpriteRenderer srenderer = transform.GetChild(i).GetComponent<SpriteRenderer>();
@@ -151,6 +143,14 @@ public class TetrisItem : MonoBehaviour
             // cells are counted.
             thisTransform.position += new Vector3(0, moveUnit, 0);
             mainScript.DeleteRow();
+            // As in the fall below: a piece that cannot move down while part of it is above the
+            // top row ends the game.
+            if (mainScript.CheckIsAboveGrid(thisTransform))
+            {
+                mainScript.GameOver();
+                enabled = false;
+                return;
+            }
             mainScript.SpawnItem();
             enabled = false;
         }

@@ -241,10 +241,10 @@ public class Wizard : MonoBehaviour {
 	/// <param name="type">Type.</param>
 	public void AddBonus(int bonus, string type){
         if (string.Equals (type, "life")) {
-			// The life bonus changes only the display, not currentLife, so the next TakeLife
-			// overwrites it.
+			// The life bonus raises currentLife and the display, so the next TakeLife keeps it.
 			int lifePoint = CurrentLife.currentNumber;
 			lifePoint += bonus;
+			currentLife = lifePoint;
 			CurrentLife.setNumber(lifePoint);
         } else {
 			maxBulletToShoot += bonus;

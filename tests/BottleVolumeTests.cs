@@ -25,6 +25,8 @@ public class BottleVolumeTests
                 string bottle = Game.bottles[i].name, label = Label(Game.bottles[i], true).name;
                 host.Click(i % 2 == 0 ? bottle : label);
                 host.Click(i % 2 == 0 ? label : bottle);
+                // Clicks wait while the label moves onto its bottle.
+                host.Wait(1);
             }
             host.Wait(4);
         }

@@ -34,6 +34,7 @@ public class ClockTests
         {
             int[] d = game.digitalNumbers.Select(n => n.number).ToArray();
             Assert.InRange(d[0] * 10 + d[1], 0, 23);
+            Assert.Equal(d[0] == 2, game.digitalNumbers[1].haveRestriction);
             Assert.Equal((d[0] * 10 + d[1]) % 12, game.ora);
             Assert.Equal(d[2] * 10 + d[3], game.minute);
             Assert.Equal(d[0] != 0, game.digitalNumbers[0].numberSequence.gameObject.activeSelf);

@@ -55,26 +55,29 @@ public class MonsterTests
         NormalEnemy target = host.Find("cell11/Normal(Clone)").GetComponent<NormalEnemy>();
         host.Set("MonsterGameManager", "MonsterGameManager", "comboMultiplier", "0.1");
         for (int i = 0; i < 3; i++) host.Set("MonsterGameManager", "MonsterGameManager", "bonusArr." + i, (11 + i).ToString());
-        host.Set("Wizard", "Wizard", "maxBulletToShoot", "13");
+        host.Set("Wizard", "Wizard", "maxBulletToShoot", "14");
         Volley(host, -1.5f, 2.65f);
         // Hit c of the volley (combo c, from 0) takes round(10 + 10 * c * 0.1) = 10 + c.
-        Assert.Equal(1000 - Enumerable.Range(0, 13).Sum(c => 10 + c), target.currentHp);
-        Assert.Equal(13, host.Find("Combo").GetComponent<EduUtils.Visual.ObjectSequenceNumberDisplay>().currentNumber);
-        // Hits 11, 12 and 13 give ONEPROJECTILE, TWOPROJECTILE and LIFE (10 more shown life).
+        Assert.Equal(1000 - Enumerable.Range(0, 14).Sum(c => 10 + c), target.currentHp);
+        Assert.Equal(14, host.Find("Combo").GetComponent<EduUtils.Visual.ObjectSequenceNumberDisplay>().currentNumber);
+        // Hits 11, 12 and 13 give ONEPROJECTILE, TWOPROJECTILE and LIFE (10 more life); hit 14 finds none left.
         Assert.Equal(3, Game.currentBonus);
         Assert.Equal(40, Game.wizard.CurrentLife.currentNumber);
         Assert.DoesNotContain(host.Log, l => l.StartsWith("Exception"));
+        Game.wizard.TakeLife(5);
+        Assert.Equal(35, Game.wizard.CurrentLife.currentNumber);
     }
 
     [Fact]
-    public void AThresholdReachedAtTenHitsOrFewerGivesNoBonus()
+    public void AThresholdPassedAtTenHitsOrFewerIsGivenAtTheNextHitAboveTen()
     {
         Host host = new Host("monster", 1);
         host.Wait(1);
+        host.Set("cell11/Normal(Clone)", "NormalEnemy", "currentHp", "1000");
         host.Set("MonsterGameManager", "MonsterGameManager", "bonusArr.0", "3");
+        host.Set("Wizard", "Wizard", "maxBulletToShoot", "12");
         Volley(host, -1.5f, 2.65f);
-        Assert.Equal((5, 0), (Game.bonusPoint, Game.currentBonus));
-        Assert.False(host.Find("Combo").activeSelf);
+        Assert.Equal((12, 1), (Game.bonusPoint, Game.currentBonus));
     }
 
     [Fact]

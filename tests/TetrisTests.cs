@@ -132,6 +132,21 @@ public class TetrisTests
     }
 
     [Fact]
+    public void APieceHeldDownOntoAStackAtTheTopLoses()
+    {
+        Host host = new Host("tetris", 3);
+        Tetris g = Game;
+        g.spawnRandom = false;
+        g.itemIndex = 0;
+        Object.Destroy(Piece.gameObject);
+        host.Wait(0);
+        for (int x = 5; x < 9; x++) g.grid[x, 9] = Kit.Obj("B" + x, x, 9).transform;
+        g.SpawnItem();
+        host.Key("DownArrow");
+        Assert.Equal(0, host.Result);
+    }
+
+    [Fact]
     public void PiecesLeftToFallPileUpAboveTheTopAndLose()
     {
         Host host = new Host("tetris", 1);
