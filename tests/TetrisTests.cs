@@ -82,15 +82,22 @@ public class TetrisTests
         Assert.Equal(2, Object.FindObjectsOfType<Transform>().Count(t => t.name == "IceCube(Clone)"));
     }
 
-    [Fact]
-    public void BlockedMovesAndTurnsAreUndoneAndLimitedPiecesSwapBetweenTwoTurns()
+    /// <summary>Takes the falling piece away; SpawnItem then gives an I.</summary>
+    static Tetris NextIsI(Host host)
     {
-        Host host = new Host("tetris", 3);
         Tetris g = Game;
         g.spawnRandom = false;
         g.itemIndex = 0;
         Object.Destroy(Piece.gameObject);
         host.Wait(0);
+        return g;
+    }
+
+    [Fact]
+    public void BlockedMovesAndTurnsAreUndoneAndLimitedPiecesSwapBetweenTwoTurns()
+    {
+        Host host = new Host("tetris", 3);
+        Tetris g = NextIsI(host);
         g.SpawnItem();
         TetrisItem p = Piece;
         Assert.Equal("I(Clone)", p.name);
@@ -135,11 +142,7 @@ public class TetrisTests
     public void APieceHeldDownOntoAStackAtTheTopLoses()
     {
         Host host = new Host("tetris", 3);
-        Tetris g = Game;
-        g.spawnRandom = false;
-        g.itemIndex = 0;
-        Object.Destroy(Piece.gameObject);
-        host.Wait(0);
+        Tetris g = NextIsI(host);
         for (int x = 5; x < 9; x++) g.grid[x, 9] = Kit.Obj("B" + x, x, 9).transform;
         g.SpawnItem();
         host.Key("DownArrow");
