@@ -63,9 +63,9 @@ public class RailGridBuilder : MonoBehaviour {
             if (target.underTrain || target.isBlocked || target.underBuilding)
                 return;
             else if (rail.toDestroy) {
-                // Clearing an obstacle is refused when coins minus currentPrice would go negative,
-                // even though the fee charged later is rockPrice or treePrice.
-                if (target.hasObstacle && (CoinSequence.currentNumber - currentPrice) < 0) {
+                // Clearing an obstacle is refused when coins minus its fee, rockPrice or treePrice,
+                // would go negative.
+                if (target.hasObstacle && (CoinSequence.currentNumber - (target.currentObstacleType == TrainCell.ShapeObstacleType.ROCK ? rockPrice : treePrice)) < 0) {
                     return;
                 }
                 target.oldIndex = 0;
@@ -112,11 +112,12 @@ public class RailGridBuilder : MonoBehaviour {
                 }
             }
             else {
-                // Building needs a selected rail and the pointer inside the build area set by
-                // Update.
-                if ((rail.SelectedRail == null) || outOfGridBounds)
+                // Building needs a selected rail, the pointer inside the build area set by Update
+                // and a footprint that the hover accepted.
+                if ((rail.SelectedRail == null) || outOfGridBounds || !canBuild)
                     return;
-                if ((CoinSequence.currentNumber - currentPrice) < 0) {
+                // A cell with an obstacle costs the obstacle's fee, as charged below.
+                if ((CoinSequence.currentNumber - (target.hasObstacle ? (target.currentObstacleType == TrainCell.ShapeObstacleType.ROCK ? rockPrice : treePrice) : currentPrice)) < 0) {
                     return;
                 }
                 sManager.Play(buildFXClip);
@@ -124,12 +125,6 @@ public class RailGridBuilder : MonoBehaviour {
                 int temp = (int)rail.SelectedRail.GetComponent<ObjectSequence>().CurrentChildIndex;
                 target.setCurrentChildIndex(temp + 1);
                 target.oldIndex = temp + 1;
-                if (target.isBigShape || target.isCurveShape) {
-                    if (target.mainTarget != null) {
-                        target.mainTarget.oldIndex = 0;
-                        target.mainTarget.setCurrentChildIndex(0);
-                    }
-                }
                 // Child indexes 3 to 6 are curves that also take three neighbour cells. The
                 // offsets are relative to this cell's grid position.
                 if ((temp + 1) >= 3 && (temp + 1) <= 6) {
@@ -149,8 +144,15 @@ public class RailGridBuilder : MonoBehaviour {
                             break;
                     }
                     GridPoint mainPos = Grid.getPositionOfDirectChild(target);
-                    // If a blocked neighbour is found partway through, the cell is reset, but
-                    // neighbours already visited keep their changed flags.
+                    // The first pass only checks for blocked neighbours, so a refused curve changes
+                    // nothing before it returns.
+                    for (int i = 0; i < curve.Length; i++) {
+                        if (Grid.getChild(mainPos + curve[i]) != null && Grid.getChild(mainPos + curve[i]).isBlocked) {
+                            target.setCurrentChildIndex(0);
+                            target.oldIndex = 0;
+                            return;
+                        }
+                    }
                     for (int i = 0; i < curve.Length; i++) {
                         if (Grid.getChild(mainPos + curve[i]) != null) {
                             TrainCell t = Grid.getChild(mainPos + curve[i]);
@@ -162,6 +164,9 @@ public class RailGridBuilder : MonoBehaviour {
                             if (t.hasObstacle) {
                                 t.hasObstacle = false;
                                 t.currentObstacle.gameObject.SetActive(false);
+                            }
+                            if (t.mainTarget != null) {
+                                t.mainTarget.oldIndex = 0;
                             }
                             t.oldIndex = 0;
                             t.isCurveShape = true;
@@ -211,6 +216,13 @@ public class RailGridBuilder : MonoBehaviour {
                         }
                     }
                 }
+                // The piece that owned this cell is dropped only once the new one is accepted.
+                if (target.isBigShape || target.isCurveShape) {
+                    if (target.mainTarget != null) {
+                        target.mainTarget.oldIndex = 0;
+                        target.mainTarget.setCurrentChildIndex(0);
+                    }
+                }
                 startShow = false;
                 // The index is set again because claiming the covered cells can reset this cell
                 // through mainTarget.
@@ -250,7 +262,7 @@ public class RailGridBuilder : MonoBehaviour {
                         shapePrice = Instantiate(Price);
                         ObjectSequence coinSrpite = shapePrice.transform.GetChild(4).GetComponent<ObjectSequence>();
                         coinSrpite.setCurrentChildIndex(0);
-                        shapePrice.setNumber(currentPrice);
+                        shapePrice.setNumber(currentPrice / 2);
                         shapePrice.transform.parent = rail.Excavator;
                         shapePrice.transform.localPosition = new Vector3(-0.5f, 0.75f);
                     }

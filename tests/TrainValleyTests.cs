@@ -69,6 +69,36 @@ public class TrainValleyTests
     }
 
     [Fact]
+    public void ACurveThatTheHoverRefusesIsNotBuiltAndOneOverAnotherCurveDropsIt()
+    {
+        Host host = new Host("train-valley", 1);
+        host.Wait(1);
+        // On the bottom row a curve runs off the grid.
+        Build(host, "Curve1", 3, 0);
+        Assert.Equal(0u, Cell(3, 0).CurrentChildIndex);
+        Assert.Equal(30, Coins());
+        Build(host, "Curve1", 2, 0);
+        Build(host, "Curve2", 2, 2);
+        host.Point(0, 3);
+        Assert.Equal(0u, Cell(2, 0).CurrentChildIndex);
+        Assert.Equal(4u, Cell(2, 2).CurrentChildIndex);
+    }
+
+    [Fact]
+    public void CoinsThatCoverAnObstaclesFeeBuildOnIt()
+    {
+        Host host = new Host("train-valley", 1);
+        host.Wait(1);
+        Build(host, "Horizontal", 1, 3, 4, 6, 7, 8);
+        host.Click("ExcavatorButton");
+        host.Click("Cell1_5");
+        Assert.Equal(2, Coins());
+        Build(host, "Horizontal", 0, 3);
+        Assert.Equal(0, Coins());
+        Assert.Equal(1u, Cell(0, 3).CurrentChildIndex);
+    }
+
+    [Fact]
     public void TheExcavatorRefundsHalfTheTrackPriceAndChargesAnObstaclesFee()
     {
         Host host = new Host("train-valley", 1);
@@ -82,6 +112,20 @@ public class TrainValleyTests
         host.Click("Cell0_3");
         Assert.Equal(25, Coins());
         Assert.False(tree.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheExcavatorClearsARockWithCoinsThatCoverItsFee()
+    {
+        Host host = new Host("train-valley", 1);
+        host.Wait(1);
+        Build(host, "Horizontal", 1, 3, 4, 6, 7, 8);
+        host.Click("ExcavatorButton");
+        host.Click("Cell0_3");
+        Transform rock = Cell(1, 5).currentObstacle;
+        host.Click("Cell1_5");
+        Assert.Equal(0, Coins());
+        Assert.False(rock.gameObject.activeSelf);
     }
 
     [Fact]
