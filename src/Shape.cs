@@ -143,12 +143,12 @@ public class Shape : MonoBehaviour
         else if (currentIndex == 1)
         {
             otherPoints[0] = Arrows[0];
-            otherPoints[1] = Arrows[1];
+            otherPoints[1] = Arrows[2];
         }
         else
         {
             otherPoints[0] = Arrows[0];
-            otherPoints[1] = Arrows[2];
+            otherPoints[1] = Arrows[1];
         }
         // If one of the other arrows is already selected the route stands; otherwise a random one
         // of the two is selected, and the junction locks either way.

@@ -73,7 +73,7 @@ public class Station : MonoBehaviour
         }
 
         if (!hasTrain) return;
-        if (hasTrain && !button.gameObject.activeSelf)
+        if (hasTrain && canClick && !button.gameObject.activeSelf)
         {
             button.gameObject.SetActive(true);
         }
@@ -147,8 +147,9 @@ public class Station : MonoBehaviour
         endPoint = destStation.goodPoint;
 
         button.setCurrentChildIndex(destStation.pancardColorIndex);
-        // The handler is added on every spawn, so a button child reused across spawns collects
-        // several subscriptions.
+        // The handler is removed before it is added, so a button child reused across spawns keeps
+        // one subscription.
+        button.CurrentChild.gameObject.GetOrAddComponent<MouseEventSystem>().MouseEvent -= OnStationButtonClick;
         button.CurrentChild.gameObject.GetOrAddComponent<MouseEventSystem>().MouseEvent += OnStationButtonClick;
         canClick = true;
     }

@@ -81,7 +81,8 @@ public class Train : MonoBehaviour
         }
     }
     /// <summary>
-    /// OnDefeat is raised before the wagons are removed, so each wagon plays its poof first.
+    /// OnDefeat is raised before the wagons are removed, so each wagon plays its poof first. A train
+    /// that already arrived and was destroyed only has its wagons removed.
     /// </summary>
     public void DestroyAll()
     {
@@ -90,6 +91,7 @@ public class Train : MonoBehaviour
         {
             OnDefeat();
         }
+        if (this == null) return;
 
         Instantiate(ExplosionFX, transform.position, Quaternion.identity);
         foreach (Trailer child in allTrailers)

@@ -28,9 +28,9 @@ public class TrainValleyTests
     }
 
     /// <summary>Level 1's row 1 joins its stations (columns 2 and 9); column 5 holds a rock.</summary>
-    static Host Level1Track(bool junction)
+    static Host Level1Track(bool junction, int seed = 1)
     {
-        Host host = new Host("train-valley", 1);
+        Host host = new Host("train-valley", seed);
         host.Wait(1);
         if (junction) Build(host, "Junction", 1, 6);
         Build(host, "Horizontal", 1, junction ? new[] { 3, 4, 5, 8 } : new[] { 3, 4, 5, 6, 7, 8 });
@@ -192,6 +192,46 @@ public class TrainValleyTests
         Transform other = shape.Arrows.First(a => a != route);
         host.Click(other.name);
         Assert.Same(other, shape.lastTarget);
+    }
+
+    [Fact]
+    public void ALaunchedTrainsStationButtonStaysHidden()
+    {
+        Host host = Level1Track(false);
+        Train train = StartNextTrain(host);
+        Station station = Level().Stations.First(s => s.spawnedTrain == train);
+        host.Wait(2);
+        Assert.False(station.button.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ATrainRunningIntoTheWagonsOfATrainThatArrivedExplodes()
+    {
+        Host host = Level1Track(false);
+        // The first train waits paused till the other station holds a train, which then meets its wagons.
+        Train first = StartNextTrain(host);
+        Station next = Level().Stations.First(s => s.spawnedTrain != first);
+        while (!first.ActionButton.gameObject.activeInHierarchy) host.Wait(0.1f);
+        host.Click(first.ActionButton.name);
+        while (!next.canClick) host.Wait(0.1f);
+        host.Click(first.ActionButton.name);
+        while (first != null || !next.button.gameObject.activeInHierarchy) host.Wait(0.1f);
+        host.Click(next.name + "/Button");
+        host.Wait(2);
+        Assert.Contains("Destroed by trailer", host.Log);
+        Assert.Empty(Object.FindObjectsOfType<Train>());
+    }
+
+    [Fact]
+    public void ATrainEnteringAJunctionByTheSelectedExitTakesAnotherOne()
+    {
+        Host host = Level1Track(true, 2);
+        Shape shape = Find<Shape>();
+        host.Click("Arrow1");
+        Train train = StartNextTrain(host);
+        Assert.Equal(9, Level().Stations.First(s => s.spawnedTrain == train).goodPoint.y);
+        while (!shape.trainOverlaping) host.Wait(0.02f);
+        Assert.NotSame(shape.Arrows[1], shape.lastTarget);
     }
 
     [Fact]
