@@ -28,9 +28,9 @@ public class TrainValleyTests
     }
 
     /// <summary>Level 1's row 1 joins its stations (columns 2 and 9); column 5 holds a rock.</summary>
-    static Host Level1Track(bool junction)
+    static Host Level1Track(bool junction, int seed = 1)
     {
-        Host host = new Host("train-valley", 1);
+        Host host = new Host("train-valley", seed);
         host.Wait(1);
         if (junction) Build(host, "Junction", 1, 6);
         Build(host, "Horizontal", 1, junction ? new[] { 3, 4, 5, 8 } : new[] { 3, 4, 5, 6, 7, 8 });
@@ -69,6 +69,36 @@ public class TrainValleyTests
     }
 
     [Fact]
+    public void ACurveThatTheHoverRefusesIsNotBuiltAndOneOverAnotherCurveDropsIt()
+    {
+        Host host = new Host("train-valley", 1);
+        host.Wait(1);
+        // On the bottom row a curve runs off the grid.
+        Build(host, "Curve1", 3, 0);
+        Assert.Equal(0u, Cell(3, 0).CurrentChildIndex);
+        Assert.Equal(30, Coins());
+        Build(host, "Curve1", 2, 0);
+        Build(host, "Curve2", 2, 2);
+        host.Point(0, 3);
+        Assert.Equal(0u, Cell(2, 0).CurrentChildIndex);
+        Assert.Equal(4u, Cell(2, 2).CurrentChildIndex);
+    }
+
+    [Fact]
+    public void CoinsThatCoverAnObstaclesFeeBuildOnIt()
+    {
+        Host host = new Host("train-valley", 1);
+        host.Wait(1);
+        Build(host, "Horizontal", 1, 3, 4, 6, 7, 8);
+        host.Click("ExcavatorButton");
+        host.Click("Cell1_5");
+        Assert.Equal(2, Coins());
+        Build(host, "Horizontal", 0, 3);
+        Assert.Equal(0, Coins());
+        Assert.Equal(1u, Cell(0, 3).CurrentChildIndex);
+    }
+
+    [Fact]
     public void TheExcavatorRefundsHalfTheTrackPriceAndChargesAnObstaclesFee()
     {
         Host host = new Host("train-valley", 1);
@@ -82,6 +112,20 @@ public class TrainValleyTests
         host.Click("Cell0_3");
         Assert.Equal(25, Coins());
         Assert.False(tree.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheExcavatorClearsARockWithCoinsThatCoverItsFee()
+    {
+        Host host = new Host("train-valley", 1);
+        host.Wait(1);
+        Build(host, "Horizontal", 1, 3, 4, 6, 7, 8);
+        host.Click("ExcavatorButton");
+        host.Click("Cell0_3");
+        Transform rock = Cell(1, 5).currentObstacle;
+        host.Click("Cell1_5");
+        Assert.Equal(0, Coins());
+        Assert.False(rock.gameObject.activeSelf);
     }
 
     [Fact]
@@ -148,6 +192,46 @@ public class TrainValleyTests
         Transform other = shape.Arrows.First(a => a != route);
         host.Click(other.name);
         Assert.Same(other, shape.lastTarget);
+    }
+
+    [Fact]
+    public void ALaunchedTrainsStationButtonStaysHidden()
+    {
+        Host host = Level1Track(false);
+        Train train = StartNextTrain(host);
+        Station station = Level().Stations.First(s => s.spawnedTrain == train);
+        host.Wait(2);
+        Assert.False(station.button.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ATrainRunningIntoTheWagonsOfATrainThatArrivedExplodes()
+    {
+        Host host = Level1Track(false);
+        // The first train waits paused till the other station holds a train, which then meets its wagons.
+        Train first = StartNextTrain(host);
+        Station next = Level().Stations.First(s => s.spawnedTrain != first);
+        while (!first.ActionButton.gameObject.activeInHierarchy) host.Wait(0.1f);
+        host.Click(first.ActionButton.name);
+        while (!next.canClick) host.Wait(0.1f);
+        host.Click(first.ActionButton.name);
+        while (first != null || !next.button.gameObject.activeInHierarchy) host.Wait(0.1f);
+        host.Click(next.name + "/Button");
+        host.Wait(2);
+        Assert.Contains("Destroed by trailer", host.Log);
+        Assert.Empty(Object.FindObjectsOfType<Train>());
+    }
+
+    [Fact]
+    public void ATrainEnteringAJunctionByTheSelectedExitTakesAnotherOne()
+    {
+        Host host = Level1Track(true, 2);
+        Shape shape = Find<Shape>();
+        host.Click("Arrow1");
+        Train train = StartNextTrain(host);
+        Assert.Equal(9, Level().Stations.First(s => s.spawnedTrain == train).goodPoint.y);
+        while (!shape.trainOverlaping) host.Wait(0.02f);
+        Assert.NotSame(shape.Arrows[1], shape.lastTarget);
     }
 
     [Fact]
