@@ -85,20 +85,6 @@ public class TrainValleyTests
     }
 
     [Fact]
-    public void CoinsThatCoverAnObstaclesFeeBuildOnIt()
-    {
-        Host host = new Host("train-valley", 1);
-        host.Wait(1);
-        Build(host, "Horizontal", 1, 3, 4, 6, 7, 8);
-        host.Click("ExcavatorButton");
-        host.Click("Cell1_5");
-        Assert.Equal(2, Coins());
-        Build(host, "Horizontal", 0, 3);
-        Assert.Equal(0, Coins());
-        Assert.Equal(1u, Cell(0, 3).CurrentChildIndex);
-    }
-
-    [Fact]
     public void TheExcavatorRefundsHalfTheTrackPriceAndChargesAnObstaclesFee()
     {
         Host host = new Host("train-valley", 1);
@@ -115,17 +101,20 @@ public class TrainValleyTests
     }
 
     [Fact]
-    public void TheExcavatorClearsARockWithCoinsThatCoverItsFee()
+    public void CoinsThatCoverAnObstaclesFeeButNotATrackClearItOrBuildOnIt()
     {
         Host host = new Host("train-valley", 1);
         host.Wait(1);
-        Build(host, "Horizontal", 1, 3, 4, 6, 7, 8);
+        Level().CoinSequence.currentNumber = 3;
         host.Click("ExcavatorButton");
-        host.Click("Cell0_3");
         Transform rock = Cell(1, 5).currentObstacle;
         host.Click("Cell1_5");
         Assert.Equal(0, Coins());
         Assert.False(rock.gameObject.activeSelf);
+        Level().CoinSequence.currentNumber = 2;
+        Build(host, "Horizontal", 0, 3);
+        Assert.Equal(0, Coins());
+        Assert.Equal(1u, Cell(0, 3).CurrentChildIndex);
     }
 
     [Fact]
