@@ -65,7 +65,7 @@ public class RailGridBuilder : MonoBehaviour {
             else if (rail.toDestroy) {
                 // Clearing an obstacle is refused when coins minus its fee, rockPrice or treePrice,
                 // would go negative.
-                if (target.hasObstacle && (CoinSequence.currentNumber - (target.currentObstacleType == TrainCell.ShapeObstacleType.ROCK ? rockPrice : treePrice)) < 0) {
+                if (target.hasObstacle && (CoinSequence.currentNumber - ObstaclePrice(target)) < 0) {
                     return;
                 }
                 target.oldIndex = 0;
@@ -117,7 +117,7 @@ public class RailGridBuilder : MonoBehaviour {
                 if ((rail.SelectedRail == null) || outOfGridBounds || !canBuild)
                     return;
                 // A cell with an obstacle costs the obstacle's fee, as charged below.
-                if ((CoinSequence.currentNumber - (target.hasObstacle ? (target.currentObstacleType == TrainCell.ShapeObstacleType.ROCK ? rockPrice : treePrice) : currentPrice)) < 0) {
+                if ((CoinSequence.currentNumber - (target.hasObstacle ? ObstaclePrice(target) : currentPrice)) < 0) {
                     return;
                 }
                 sManager.Play(buildFXClip);
@@ -431,6 +431,13 @@ public class RailGridBuilder : MonoBehaviour {
     /// When toTake is true, the coins are taken only if the balance stays at zero or more;
     /// otherwise nothing is charged. A refund always adds the amount.
     /// </summary>
+    /// <summary>
+    /// The fee for the cell's obstacle, charged for clearing it or building on it.
+    /// </summary>
+    private int ObstaclePrice(TrainCell target) {
+        return target.currentObstacleType == TrainCell.ShapeObstacleType.ROCK ? rockPrice : treePrice;
+    }
+
     private void SetPrice(int price, bool toTake) {
         int coins = CoinSequence.currentNumber;
         if (toTake == true) {

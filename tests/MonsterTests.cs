@@ -45,17 +45,23 @@ public class MonsterTests
         Assert.Equal(0, Game.wizard.CurrentLife.currentNumber);
     }
 
+    /// <summary>Gives the monster on cell11 1000 hp, so that it takes a whole volley of the given size.</summary>
+    static NormalEnemy ToughTarget(Host host, int bullets)
+    {
+        host.Set("cell11/Normal(Clone)", "NormalEnemy", "maxHP", "1000");
+        host.Set("cell11/Normal(Clone)", "NormalEnemy", "currentHp", "1000");
+        host.Set("Wizard", "Wizard", "maxBulletToShoot", bullets.ToString());
+        return host.Find("cell11/Normal(Clone)").GetComponent<NormalEnemy>();
+    }
+
     [Fact]
     public void ComboRaisesTheDamageAndEachThresholdReachedAboveTenHitsGivesItsBonus()
     {
         Host host = new Host("monster", 1);
         host.Wait(1);
-        host.Set("cell11/Normal(Clone)", "NormalEnemy", "maxHP", "1000");
-        host.Set("cell11/Normal(Clone)", "NormalEnemy", "currentHp", "1000");
-        NormalEnemy target = host.Find("cell11/Normal(Clone)").GetComponent<NormalEnemy>();
+        NormalEnemy target = ToughTarget(host, 14);
         host.Set("MonsterGameManager", "MonsterGameManager", "comboMultiplier", "0.1");
         for (int i = 0; i < 3; i++) host.Set("MonsterGameManager", "MonsterGameManager", "bonusArr." + i, (11 + i).ToString());
-        host.Set("Wizard", "Wizard", "maxBulletToShoot", "14");
         Volley(host, -1.5f, 2.65f);
         // Hit c of the volley (combo c, from 0) takes round(10 + 10 * c * 0.1) = 10 + c.
         Assert.Equal(1000 - Enumerable.Range(0, 14).Sum(c => 10 + c), target.currentHp);
@@ -73,9 +79,8 @@ public class MonsterTests
     {
         Host host = new Host("monster", 1);
         host.Wait(1);
-        host.Set("cell11/Normal(Clone)", "NormalEnemy", "currentHp", "1000");
+        ToughTarget(host, 12);
         host.Set("MonsterGameManager", "MonsterGameManager", "bonusArr.0", "3");
-        host.Set("Wizard", "Wizard", "maxBulletToShoot", "12");
         Volley(host, -1.5f, 2.65f);
         Assert.Equal((12, 1), (Game.bonusPoint, Game.currentBonus));
     }
