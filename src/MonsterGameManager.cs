@@ -381,7 +381,7 @@ public class MonsterGameManager : CusomGameScript
 				NormalEnemy enemy = GameObject.Instantiate<NormalEnemy>(EnemiesPrefabs[(int)md.monsterType], Grid[0][md.spawnCell].transform.position, Quaternion.identity);
 				ObjectSequence obj = enemy.GetComponentInChildren<ObjectSequence>();
 				// The visual child index is 0 for AGRESIVE and 1 for every other type.
-				int index = (int)(md.monsterType == MonsterDefinition.MonsterType.AGRESIVE?0:1);
+				int index = md.monsterType == MonsterDefinition.MonsterType.AGRESIVE?0:1;
 				obj.setCurrentChildIndex(index);
 				enemy.maxHP = md.hp;
 				enemy.currentHp = md.hp;
