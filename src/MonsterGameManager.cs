@@ -432,15 +432,15 @@ public class MonsterGameManager : CusomGameScript
         sManager.Play(PopFXClip);
 		// Damage grows with the combo and is rounded: with damage 10, multiplier 0.00001 and a
 		// combo of 50, the result is round(10.005) = 10.
-		float enemyDamage = Mathf.Round (playerDamage + playerDamage * (comboCounter * comboMultiplier));
-		eventTarget.gameObject.GetComponent<NormalEnemy>().DoHit(enemyDamage);
+		float damage = Mathf.Round (playerDamage + playerDamage * (comboCounter * comboMultiplier));
+		eventTarget.gameObject.GetComponent<NormalEnemy>().DoHit(damage);
 		// The combo is incremented after the damage is computed, so the first hit of a volley uses
 		// a combo of 0.
 		comboCounter++;
 		Vector3 position = eventTarget.transform.position + Random.insideUnitSphere * 0.5f;
 		UnityEngine.Transform hitNumberTemp = (UnityEngine.Transform)GameObject.Instantiate( HitNumber, position, Quaternion.identity);
 		ObjectSequenceNumberDisplay number = hitNumberTemp.GetComponentInChildren<ObjectSequenceNumberDisplay> ();
-		number.setNumber ((int)enemyDamage);
+		number.setNumber ((int)damage);
 		hitNumberTemp.DOScale (0.7f, 0.15f).SetEase (Ease.Linear);
 		// The second tween starts just after the first ends (0.155 against 0.15), giving a pop-up
 		// then shrink before the object is destroyed at 0.32 s.
