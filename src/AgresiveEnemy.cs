@@ -78,7 +78,7 @@ public class AgresiveEnemy : MonoBehaviour {
         yield return new WaitForSeconds(0.25f);
 
         
-        Transform arrow = Instantiate(ArrowPrefab, transform.position, Quaternion.identity) as Transform;
+        Transform arrow = Instantiate(ArrowPrefab, transform.position, Quaternion.identity);
 
         // The spear falls to y = -3.5; listeners receive it before it is destroyed.
         arrow.transform.DOMoveY(-3.5f, vel).SetEase(Ease.Linear).OnComplete(() =>

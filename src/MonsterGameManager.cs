@@ -438,7 +438,7 @@ public class MonsterGameManager : CusomGameScript
 		// a combo of 0.
 		comboCounter++;
 		Vector3 position = eventTarget.transform.position + Random.insideUnitSphere * 0.5f;
-		UnityEngine.Transform hitNumberTemp = (UnityEngine.Transform)GameObject.Instantiate( HitNumber, position, Quaternion.identity);
+		UnityEngine.Transform hitNumberTemp = GameObject.Instantiate( HitNumber, position, Quaternion.identity);
 		ObjectSequenceNumberDisplay number = hitNumberTemp.GetComponentInChildren<ObjectSequenceNumberDisplay> ();
 		number.setNumber ((int)damage);
 		hitNumberTemp.DOScale (0.7f, 0.15f).SetEase (Ease.Linear);
@@ -465,7 +465,7 @@ public class MonsterGameManager : CusomGameScript
     /// Gives the bonus.
     /// </summary>
     private void GiveBonus() {
-        ObjectSequence bonusTemp =  (ObjectSequence)GameObject.Instantiate(BonusSequence, new Vector3(bg.transform.position.x,4,-1), Quaternion.identity);
+        ObjectSequence bonusTemp =  GameObject.Instantiate(BonusSequence, new Vector3(bg.transform.position.x,4,-1), Quaternion.identity);
         // The enum value is used both as the sprite index and as the projectile amount added.
         bonusTemp.setCurrentChildIndex((int)bonusType[currentBonus]);
         switch (bonusType[currentBonus])

@@ -138,7 +138,7 @@ public class Wizard : MonoBehaviour {
 	/// </summary>
 	/// <param name="dir">Dir.</param>
 	private void Shoot(Vector3 dir){
-		bullet = (UnityEngine.Transform)GameObject.Instantiate (BulletPrefab, LaunchPoint.position, Quaternion.identity);
+		bullet = GameObject.Instantiate (BulletPrefab, LaunchPoint.position, Quaternion.identity);
 		Geom.launchObj (bullet.gameObject, LaunchPoint.position, dir, vel);
 		Bullets.Add (bullet.gameObject);
 	}
