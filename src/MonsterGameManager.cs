@@ -438,14 +438,14 @@ public class MonsterGameManager : CusomGameScript
 		// a combo of 0.
 		comboCounter++;
 		Vector3 position = eventTarget.transform.position + Random.insideUnitSphere * 0.5f;
-		UnityEngine.Transform hitNumberTemp = GameObject.Instantiate( HitNumber, position, Quaternion.identity);
-		ObjectSequenceNumberDisplay number = hitNumberTemp.GetComponentInChildren<ObjectSequenceNumberDisplay> ();
+		UnityEngine.Transform hitNumber = GameObject.Instantiate( HitNumber, position, Quaternion.identity);
+		ObjectSequenceNumberDisplay number = hitNumber.GetComponentInChildren<ObjectSequenceNumberDisplay> ();
 		number.setNumber ((int)damage);
-		hitNumberTemp.DOScale (0.7f, 0.15f).SetEase (Ease.Linear);
+		hitNumber.DOScale (0.7f, 0.15f).SetEase (Ease.Linear);
 		// The second tween starts just after the first ends (0.155 against 0.15), giving a pop-up
 		// then shrink before the object is destroyed at 0.32 s.
-		hitNumberTemp.DOScale (0.5380653f, 0.15f).SetEase (Ease.Linear).SetDelay (0.155f);
-		GameObject.Destroy(hitNumberTemp.gameObject, 0.32f);
+		hitNumber.DOScale (0.5380653f, 0.15f).SetEase (Ease.Linear).SetDelay (0.155f);
+		GameObject.Destroy(hitNumber.gameObject, 0.32f);
 		// bonusPoint counts every hit, but is compared against thresholds only while the combo is
 		// above ten; a threshold passed at a lower combo is given at the next hit above ten.
 		bonusPoint++;
@@ -465,9 +465,9 @@ public class MonsterGameManager : CusomGameScript
     /// Gives the bonus.
     /// </summary>
     private void GiveBonus() {
-        ObjectSequence bonusTemp =  GameObject.Instantiate(BonusSequence, new Vector3(bg.transform.position.x,4,-1), Quaternion.identity);
+        ObjectSequence bonus =  GameObject.Instantiate(BonusSequence, new Vector3(bg.transform.position.x,4,-1), Quaternion.identity);
         // The enum value is used both as the sprite index and as the projectile amount added.
-        bonusTemp.setCurrentChildIndex((int)bonusType[currentBonus]);
+        bonus.setCurrentChildIndex((int)bonusType[currentBonus]);
         switch (bonusType[currentBonus])
         {
             case BonusType.ONEPROJECTILE:
@@ -488,8 +488,8 @@ public class MonsterGameManager : CusomGameScript
                 }
         }
 
-		bonusTemp.transform.DOMoveY (-4, 1.5f).SetEase (Ease.Linear).OnComplete (() => {
-			GameObject.Destroy(bonusTemp.gameObject);
+		bonus.transform.DOMoveY (-4, 1.5f).SetEase (Ease.Linear).OnComplete (() => {
+			GameObject.Destroy(bonus.gameObject);
 			// The projectile display is refreshed only after the falling animation ends.
 			ProjectileCountSequence.setNumber(wizard.maxBulletToShoot);
 		}
