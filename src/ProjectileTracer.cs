@@ -130,13 +130,13 @@ public class ProjectileTracer : MonoBehaviour {
 		Points.Add (hitData.point);
 		currentReflections++;
 		// The next ray continues along the incoming direction; it is not mirrored at the surface.
-		Vector2 newPosition = (hitData.point - origin).normalized;
+		Vector2 direction = (hitData.point - origin).normalized;
 		// The ray starts exactly on the hit point, so it can hit the same collider again at once.
-		RaycastHit2D raycast = Physics2D.Raycast (hitData.point, newPosition , defaultRayDistance);
+		RaycastHit2D raycast = Physics2D.Raycast (hitData.point, direction , defaultRayDistance);
 		if (raycast) {
 			MakeProjectile (hitData.point, raycast);
 		} else {
-			Points.Add (hitData.point + (newPosition * defaultRayDistance));
+			Points.Add (hitData.point + (direction * defaultRayDistance));
 		}
     
 	}
