@@ -16,7 +16,7 @@ public class AgresiveEnemy : MonoBehaviour {
 
     public bool actionOnSpawn;
 
-    int currentActionRate;
+    int initialActionRate;
 
     public Transform ArrowPrefab;
 
@@ -30,7 +30,7 @@ public class AgresiveEnemy : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        currentActionRate = actionRate;
+        initialActionRate = actionRate;
 
         if (GetComponent<Animator>() != null)
         {
@@ -60,7 +60,7 @@ public class AgresiveEnemy : MonoBehaviour {
         {         
             
             // The counter resets from the rate saved in Start.
-            actionRate = currentActionRate;
+            actionRate = initialActionRate;
             DangerSign.gameObject.SetActive(false);
             anim.Play("monstru_sulita_arunca");
            
