@@ -122,12 +122,12 @@ public class RailGridBuilder : MonoBehaviour {
                 }
                 sManager.Play(buildFXClip);
                 // Child index 0 is the empty cell, so rail variant n maps to cell child n + 1.
-                int temp = (int)rail.SelectedRail.GetComponent<ObjectSequence>().CurrentChildIndex;
-                target.setCurrentChildIndex(temp + 1);
-                target.oldIndex = temp + 1;
+                int railIndex = (int)rail.SelectedRail.GetComponent<ObjectSequence>().CurrentChildIndex;
+                target.setCurrentChildIndex(railIndex + 1);
+                target.oldIndex = railIndex + 1;
                 // Child indexes 3 to 6 are curves that also take three neighbour cells. The
                 // offsets are relative to this cell's grid position.
-                if ((temp + 1) >= 3 && (temp + 1) <= 6) {
+                if ((railIndex + 1) >= 3 && (railIndex + 1) <= 6) {
                     GridPoint[] curve = null;
                     switch (target.CurrentChildIndex) {
                         case 3:
@@ -176,7 +176,7 @@ public class RailGridBuilder : MonoBehaviour {
                         }
                     }
                 }
-                if ((temp + 1) >= 7) {
+                if ((railIndex + 1) >= 7) {
                     // big shape
                     Shape shapeData = target.CurrentChild.GetComponent<Shape>();
                     GridPoint mainPos = Grid.getPositionOfDirectChild(target);
@@ -226,8 +226,8 @@ public class RailGridBuilder : MonoBehaviour {
                 startShow = false;
                 // The index is set again because claiming the covered cells can reset this cell
                 // through mainTarget.
-                target.setCurrentChildIndex(temp + 1);
-                target.oldIndex = temp + 1;
+                target.setCurrentChildIndex(railIndex + 1);
+                target.oldIndex = railIndex + 1;
                 target.CurrentChild.GetComponent<PolygonCollider2D>().enabled = true;
                 SpriteRenderer render = target.CurrentChild.GetComponent<SpriteRenderer>();
                 // Restores full opacity after the grey hover preview.
@@ -288,16 +288,16 @@ public class RailGridBuilder : MonoBehaviour {
                     return;
                 }
                 canBuild = true;
-                int temp = (int)rail.SelectedRail.GetComponent<ObjectSequence>().CurrentChildIndex;
+                int railIndex = (int)rail.SelectedRail.GetComponent<ObjectSequence>().CurrentChildIndex;
                 // The preview changes only the visible child. oldIndex is left alone so EXIT can
                 // restore the cell.
-                target.setCurrentChildIndex(temp + 1);
+                target.setCurrentChildIndex(railIndex + 1);
                 if (target.isBigShape || target.isCurveShape) {
                     if (target.mainTarget != null) {
                         target.mainTarget.setCurrentChildIndex(0);
                     }
                 }
-                if ((temp + 1) >= 3 && (temp + 1) <= 6) {
+                if ((railIndex + 1) >= 3 && (railIndex + 1) <= 6) {
                     GridPoint[] curve = null;
                     switch (target.CurrentChildIndex) {
                         case 3:
@@ -348,7 +348,7 @@ public class RailGridBuilder : MonoBehaviour {
                 }
                 // Same footprint check as the curve, using the shape's own points. Arrows are
                 // hidden while previewing.
-                if ((temp + 1) >= 7) {
+                if ((railIndex + 1) >= 7) {
                     //big shape
                     Shape shapeData = target.CurrentChild.GetComponent<Shape>();
                     GridPoint mainPos = Grid.getPositionOfDirectChild(target);
