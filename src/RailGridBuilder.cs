@@ -79,8 +79,8 @@ public class RailGridBuilder : MonoBehaviour {
                 }
                 if (target.hasObstacle) {
                     sManager.Play(destroyFXClip);
-                    ExcavatorRailDestroy temp = Instantiate(ExcavatorPrefab, target.transform.position, Quaternion.identity);
-                    temp.DoAnim();
+                    ExcavatorRailDestroy excavator = Instantiate(ExcavatorPrefab, target.transform.position, Quaternion.identity);
+                    excavator.DoAnim();
                     Instantiate(BoomFX, target.transform.position, Quaternion.identity);
                     target.currentObstacle.gameObject.SetActive(false);
                     target.hasObstacle = false;
@@ -95,8 +95,8 @@ public class RailGridBuilder : MonoBehaviour {
                     sManager.Play(destroyFXClip);
                     target.CurrentChild.GetComponent<PolygonCollider2D>().enabled = false;
                     target.setCurrentChildIndex(0);
-                    ExcavatorRailDestroy temp = Instantiate(ExcavatorPrefab, target.transform.position, Quaternion.identity);
-                    temp.DoAnim();
+                    ExcavatorRailDestroy excavator = Instantiate(ExcavatorPrefab, target.transform.position, Quaternion.identity);
+                    excavator.DoAnim();
                     Instantiate(BoomFX, target.transform.position, Quaternion.identity);
                     target.used = false;
                     target.hasRail = false;
