@@ -73,7 +73,7 @@ public class RailGridBuilder : MonoBehaviour {
                     Destroy(shapePrice.gameObject);
                 // Child indexes of 7 and up are big shapes; Init(false) is called on the shape
                 // before it is cleared.
-                if (target.CurrentChildIndex >= 7u) {
+                if (target.CurrentChildIndex >= 7) {
                     Shape s = target.CurrentChild.GetComponent<Shape>();
                     s.Init(false);
                 }
