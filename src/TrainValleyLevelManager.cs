@@ -69,7 +69,7 @@ public class TrainValleyLevelManager : MonoBehaviour
             int pointRnd = rnd.getRandom();
             GridPoint point = StationSpawnPoints[pointRnd];
 
-            Station station = Instantiate(AllStations[stationRandom.getRandom()]) as Station;
+            Station station = Instantiate(AllStations[stationRandom.getRandom()]);
 
             station.transform.SetParent(Grid[point.x][point.y].transform);
             station.transform.localPosition = Vector3.zero;

@@ -38,7 +38,7 @@ public class TrainValleyMain : CusomGameScript {
             Destroy(level.gameObject);
         }
 
-        level = Instantiate(Levels[levelIndex]) as TrainValleyLevelManager;
+        level = Instantiate(Levels[levelIndex]);
         level.gameObject.SetActive(true);
 
         level.GameDone += Level_GameDone;
