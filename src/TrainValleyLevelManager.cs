@@ -139,7 +139,7 @@ public class TrainValleyLevelManager : MonoBehaviour
 
     void GetGoodStation()
     {
-        Randomizer rnd = new Randomizer(Stations);
+        Randomizer stationRandom = new Randomizer(Stations);
         int index = -1;
 
         // Without this check the loop below would never end once every station holds a train.
@@ -154,7 +154,7 @@ public class TrainValleyLevelManager : MonoBehaviour
         // one exists.
         do
         {
-            index = rnd.getRandom();
+            index = stationRandom.getRandom();
         }
         while (Stations[index].hasTrain);
 
