@@ -112,14 +112,14 @@ public class TrainValleyLevelManager : MonoBehaviour
     /// Writes the angle straight into the quaternion's y component rather than building a rotation
     /// from Euler angles; an angle of exactly 0 means RIGHT, any other value LEFT.
     /// </summary>
-    void SetOrientation(Station station, int point)
+    void SetOrientation(Station station, int pointIndex)
     {
         float angle = 0;
-        Quaternion temp = station.transform.rotation;
-        angle = rotAngles[point];
+        Quaternion rotation = station.transform.rotation;
+        angle = rotAngles[pointIndex];
 
-        temp.y = angle;
-        station.transform.rotation = temp;
+        rotation.y = angle;
+        station.transform.rotation = rotation;
         station.direction = angle == 0 ? "RIGHT" : "LEFT";
     }
 
