@@ -197,12 +197,12 @@ public class Shape : MonoBehaviour
                     if (child != target.transform)
                     {
                         child.transform.GetChild(0).gameObject.SetActive(false);
-                        SpriteRenderer render = child.GetComponent<SpriteRenderer>();
-                        Color tempColor = render.color;
+                        SpriteRenderer arrowRender = child.GetComponent<SpriteRenderer>();
+                        Color tempColor = arrowRender.color;
                         // Only alpha is lowered, so an arrow keeps its tint and is no longer equal
                         // to Color.white.
                         tempColor.a = 0.5f;
-                        render.color = tempColor;
+                        arrowRender.color = tempColor;
                     }
                 }
                 lastTarget = target.transform;
