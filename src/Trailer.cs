@@ -18,7 +18,7 @@ public class Trailer : MonoBehaviour
     public Train mainTrain;
     public bool isLastTrailer;
     int destination;
-    public void DoStart(Quaternion rot, bool moveDirection, float mSpeed, Train train, int dest)
+    public void DoStart(Quaternion rot, bool moveBack, float mSpeed, Train train, int dest)
     {
 
         // Only the quaternion's z component is cleared, not the z-axis angle; the quaternion is
@@ -27,7 +27,7 @@ public class Trailer : MonoBehaviour
         transform.rotation = rot;
         destination = dest;
         mainTrain = train;
-        back = moveDirection;
+        back = moveBack;
         move = true;
         moveSpeed = mSpeed;
         fixedSpeed = mSpeed;
