@@ -69,7 +69,7 @@ public class TrainValleyLevelManager : MonoBehaviour
             int pointRnd = rnd.getRandom();
             GridPoint point = StationSpawnPoints[pointRnd];
 
-            Station station = Instantiate(AllStations[stationRandom.getRandom()]) as Station;
+            Station station = Instantiate(AllStations[stationRandom.getRandom()]);
 
             station.transform.SetParent(Grid[point.x][point.y].transform);
             station.transform.localPosition = Vector3.zero;
@@ -112,14 +112,14 @@ public class TrainValleyLevelManager : MonoBehaviour
     /// Writes the angle straight into the quaternion's y component rather than building a rotation
     /// from Euler angles; an angle of exactly 0 means RIGHT, any other value LEFT.
     /// </summary>
-    void SetOrientation(Station station, int point)
+    void SetOrientation(Station station, int pointIndex)
     {
         float angle = 0;
-        Quaternion temp = station.transform.rotation;
-        angle = rotAngles[point];
+        Quaternion rotation = station.transform.rotation;
+        angle = rotAngles[pointIndex];
 
-        temp.y = angle;
-        station.transform.rotation = temp;
+        rotation.y = angle;
+        station.transform.rotation = rotation;
         station.direction = angle == 0 ? "RIGHT" : "LEFT";
     }
 
@@ -139,7 +139,7 @@ public class TrainValleyLevelManager : MonoBehaviour
 
     void GetGoodStation()
     {
-        Randomizer rnd = new Randomizer(Stations);
+        Randomizer stationRandom = new Randomizer(Stations);
         int index = -1;
 
         // Without this check the loop below would never end once every station holds a train.
@@ -154,7 +154,7 @@ public class TrainValleyLevelManager : MonoBehaviour
         // one exists.
         do
         {
-            index = rnd.getRandom();
+            index = stationRandom.getRandom();
         }
         while (Stations[index].hasTrain);
 
