@@ -159,11 +159,11 @@ public class RomanNumberGameManager : CusomGameScript
 			}
 		}
 		
-		int number = romanNumbersRandom.getRandom();
+		int numeralIndex = romanNumbersRandom.getRandom();
 		
-		romanNumbers.setCurrentChildIndex(number);
+		romanNumbers.setCurrentChildIndex(numeralIndex);
 		// Child index is zero-based while numbers start at 1, so child 3 means the answer 4.
-		goodNumber = number + 1;
+		goodNumber = numeralIndex + 1;
 		SetNumberOnButton();
 		
 		badClick = new List<ButtonNumber>();
@@ -175,7 +175,7 @@ public class RomanNumberGameManager : CusomGameScript
 	
 	private void SetNumberOnButton()
 	{
-		Randomizer randomber = new Randomizer(buttonsNumber, false);
+		Randomizer buttonRandom = new Randomizer(buttonsNumber, false);
 		
 		List<int> numberList = new List<int>();
 		
@@ -193,10 +193,10 @@ public class RomanNumberGameManager : CusomGameScript
 			numberList.Add(number);
 		}
 		
-		int rndInt = randomber.getRandom();
+		int answerIndex = buttonRandom.getRandom();
 		// Overwrites one random button with the answer; its earlier random value is discarded.
-		buttonsNumber[rndInt].number.setCurrentChildIndex(goodNumber - 1);
-		buttonsNumber[rndInt].buttonNumber = goodNumber;
+		buttonsNumber[answerIndex].number.setCurrentChildIndex(goodNumber - 1);
+		buttonsNumber[answerIndex].buttonNumber = goodNumber;
 	}
 	
 	private void WaitToCanClick()
