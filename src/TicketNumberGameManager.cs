@@ -215,7 +215,7 @@ public class TicketNumberGameManager : CusomGameScript
 	
 	private int [] SetNumberOnTickets()
 	{
-		Randomizer randomber = new Randomizer(ticketColor, false);
+		Randomizer colorRandom = new Randomizer(ticketColor, false);
 		
 		List<int> numberList = new List<int>();
 		
@@ -232,7 +232,7 @@ public class TicketNumberGameManager : CusomGameScript
 			
 			numberList.Add(number);
 			
-			ticketColor[i].setCurrentChildIndex(randomber.getRandom());
+			ticketColor[i].setCurrentChildIndex(colorRandom.getRandom());
 		}
 		
 		return numberList.ToArray();
