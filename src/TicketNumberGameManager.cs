@@ -110,7 +110,7 @@ public class TicketNumberGameManager : CusomGameScript
 				}
 				
 				target.transform.DOMove(trainTicketHover[ticketToClick].transform.position, 0.5f).SetEase(Ease.Linear);
-				Tween scale = target.transform.DOScale(Vector3.one * 0.7f, 0.5f).SetEase(Ease.Linear) as Tween;
+				Tween scale = target.transform.DOScale(Vector3.one * ticketScale, 0.5f).SetEase(Ease.Linear);
 				
 				++ticketToClick;
 				
