@@ -28,12 +28,11 @@ public class FormsMathFormNumber : MonoBehaviour
         // Writes digits left to right, so 2 digit sequences fit values 10 to 99.
         if (twoDigit)
         {
-            char[] vectorForSequence = numberToString.ToCharArray();
-            for (int i = 0; i < vectorForSequence.Length; i++)
+            char[] digits = numberToString.ToCharArray();
+            for (int i = 0; i < digits.Length; i++)
             {
-                string convertedCharToInt = vectorForSequence[i].ToString();
-                int intForSequence = int.Parse(convertedCharToInt);
-                twoDigitSequence[i].setCurrentChildIndex(intForSequence);
+                int digit = int.Parse(digits[i].ToString());
+                twoDigitSequence[i].setCurrentChildIndex(digit);
             }
         }
     }
@@ -79,12 +78,11 @@ public class FormsMathFormNumber : MonoBehaviour
         if (twoDigit)
         {
             string numberToString = askedNumber.ToString();
-            char[] vectorForSequence = numberToString.ToCharArray();
-            for (int i = 0; i < vectorForSequence.Length; i++)
+            char[] digits = numberToString.ToCharArray();
+            for (int i = 0; i < digits.Length; i++)
             {
-                string convertedCharToInt = vectorForSequence[i].ToString();
-                int intForSequence = int.Parse(convertedCharToInt);
-                twoDigitHover[i].askedNumber = intForSequence;
+                int digit = int.Parse(digits[i].ToString());
+                twoDigitHover[i].askedNumber = digit;
             }
         }
     }
