@@ -104,20 +104,20 @@ public class FormsMathFormNumber : MonoBehaviour
         }
         if (twoDigit)
         {
-            bool one = false;
+            bool allShown = false;
             for (int i = 0; i < twoDigitSequence.Length; i++)
             {
                 if (twoDigitSequence[i].gameObject.activeInHierarchy)
                 {
-                    one = true;
+                    allShown = true;
                 }
                 else
                 {
-                    one = false;
-                    return one;
+                    allShown = false;
+                    return allShown;
                 }
             }
-            return one;
+            return allShown;
         }
         return false;
     }
