@@ -245,13 +245,11 @@ public class ClockTimeGameManager : CusomGameScript
         {
             if(i < 2)
             {
-                string numberString1 = digitalNumbers[i].number.ToString();
-                oraS += numberString1;
+                oraS += digitalNumbers[i].number.ToString();
             }
             else
             {
-                string numberString2 = digitalNumbers[i].number.ToString();
-                minS += numberString2;
+                minS += digitalNumbers[i].number.ToString();
             }
             
         }
