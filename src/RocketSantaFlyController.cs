@@ -124,9 +124,9 @@ public class RocketSantaFlyController : MonoBehaviour
             // reach 8.25.
             if (Point.position.x <= 8)
             {
-                Vector3 temp = Point.position;
-                temp.x += 0.25f;
-                Point.position = temp;
+                Vector3 pointPosition = Point.position;
+                pointPosition.x += 0.25f;
+                Point.position = pointPosition;
             }
 
 		}
@@ -138,9 +138,9 @@ public class RocketSantaFlyController : MonoBehaviour
         {
             if (Point.position.x >= -8)
             {
-                Vector3 temp = Point.position;
-                temp.x -= 0.25f;
-                Point.position = temp; 
+                Vector3 pointPosition = Point.position;
+                pointPosition.x -= 0.25f;
+                Point.position = pointPosition; 
             }
 
 		}
