@@ -87,9 +87,9 @@ public class JetpackBoost : MonoBehaviour {
         boostBar.precentage = v;
     }
 
-    public void OnCoinCollect(int coinIndex) {
+    public void OnCoinCollect(int coinValue) {
         // The argument is added as a coin count, not used as an index.
-        currentCoinNumber = CoinNumber.currentNumber + coinIndex;
+        currentCoinNumber = CoinNumber.currentNumber + coinValue;
         CoinNumber.setNumber(currentCoinNumber);
     }
 

@@ -167,18 +167,18 @@ public class RocketSantaFlyController : MonoBehaviour
             if(SoundEvent != null){
                 SoundEvent(1, false);
             }
-			int number = -1;
+			int coinValue = -1;
             ObjectSequence OS = other.transform.parent.GetComponent<ObjectSequence>();
             switch (OS.CurrentChildIndex)
             {
                 case 0:
-                    number = 1;
+                    coinValue = 1;
                     break;
                 case 1:
-                    number = 10;
+                    coinValue = 10;
                     break;
                 case 2:
-                    number = 50;
+                    coinValue = 50;
                     break;
             }
             // The collider is disabled first so the same coin cannot be counted again while it
@@ -186,7 +186,7 @@ public class RocketSantaFlyController : MonoBehaviour
             other.enabled = false;
             other.transform.parent.DOLocalJump(jetPack.CoinNumber.transform.position, 2.5f, 1, 0.5f, false).SetEase(Ease.Linear).OnComplete(() => 
                 {
-				jetPack.OnCoinCollect(number);
+				jetPack.OnCoinCollect(coinValue);
 				GameObject.Destroy(other.transform.parent.gameObject);
 			});
 		}
