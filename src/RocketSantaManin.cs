@@ -104,7 +104,7 @@ public class RocketSantaManin : CusomGameScript
         {
             Destroy(currentMap.gameObject);
         }
-        currentMap = (Map)Instantiate(map);
+        currentMap = Instantiate(map);
         currentMap.gameObject.SetActive(true);
         cam.target = currentMap.Santa.transform;
         cam.followOnY = true;
