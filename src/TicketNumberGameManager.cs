@@ -110,7 +110,7 @@ public class TicketNumberGameManager : CusomGameScript
 				}
 				
 				target.transform.DOMove(trainTicketHover[ticketToClick].transform.position, 0.5f).SetEase(Ease.Linear);
-				Tween scale = target.transform.DOScale(Vector3.one * 0.7f, 0.5f).SetEase(Ease.Linear) as Tween;
+				Tween scale = target.transform.DOScale(Vector3.one * ticketScale, 0.5f).SetEase(Ease.Linear);
 				
 				++ticketToClick;
 				
@@ -215,7 +215,7 @@ public class TicketNumberGameManager : CusomGameScript
 	
 	private int [] SetNumberOnTickets()
 	{
-		Randomizer randomber = new Randomizer(ticketColor, false);
+		Randomizer colorRandom = new Randomizer(ticketColor, false);
 		
 		List<int> numberList = new List<int>();
 		
@@ -232,7 +232,7 @@ public class TicketNumberGameManager : CusomGameScript
 			
 			numberList.Add(number);
 			
-			ticketColor[i].setCurrentChildIndex(randomber.getRandom());
+			ticketColor[i].setCurrentChildIndex(colorRandom.getRandom());
 		}
 		
 		return numberList.ToArray();
