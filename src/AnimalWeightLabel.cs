@@ -38,8 +38,8 @@ public class AnimalWeightLabel : MonoBehaviour
             {
                 string num = strArr[i].ToString();
                 // Each character is one digit, e.g. 45 sets twoDigits[0]=4 and twoDigits[1]=5.
-                int magicNumber = int.Parse(num);
-                twoDigits[i].setCurrentChildIndex(magicNumber);
+                int digit = int.Parse(num);
+                twoDigits[i].setCurrentChildIndex(digit);
             }
             textPosX = 0.9f;
         }
@@ -50,8 +50,8 @@ public class AnimalWeightLabel : MonoBehaviour
             for (int i = 0; i < strArr.Length; i++)
             {
                 string num = strArr[i].ToString();
-                int magicNumber = int.Parse(num);
-                treeDigits[i].setCurrentChildIndex(magicNumber);
+                int digit = int.Parse(num);
+                treeDigits[i].setCurrentChildIndex(digit);
             }
             textPosX = 1.2f;
         }
