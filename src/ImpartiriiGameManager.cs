@@ -115,18 +115,17 @@ public class ImpartiriiGameManager : CusomGameScript
             // and cost nothing.
             if (correctAnswersIndex.Count == playerInput.Count)
             {
-                // Despite its name, this flag turns true when the input differs from the last
-                // checked input.
-                bool sameInput = false;
+                // This flag turns true when the input differs from the last checked input.
+                bool inputChanged = false;
                 // Resizing keeps earlier values, so a same-length repeat compares against the
                 // previous check.
                 Array.Resize(ref lastInput, playerInput.Count);
 
                 for (int i = 0; i < lastInput.Length; i++)
                 {
-                    if (!sameInput && lastInput[i] != playerInput[i])
+                    if (!inputChanged && lastInput[i] != playerInput[i])
                     {
-                        sameInput = true;
+                        inputChanged = true;
                     }
 
                     lastInput[i] = playerInput[i];
@@ -134,7 +133,7 @@ public class ImpartiriiGameManager : CusomGameScript
 
                 // Identical input to the previous check returns early, before the life is taken
                 // again.
-                if (!sameInput)
+                if (!inputChanged)
                 {
                     return;
                 }
