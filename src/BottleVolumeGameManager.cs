@@ -116,7 +116,7 @@ public class BottleVolumeGameManager : CusomGameScript
                     tempBottle = null;
                     return;
                 }
-                tempBottle = target as ObjectSequence;
+                tempBottle = target;
                 DoHover(tempBottle);
                 if (tempLabel != null)
                 {
@@ -143,7 +143,7 @@ public class BottleVolumeGameManager : CusomGameScript
                     tempLabel = null;
                     return;
                 }
-                tempLabel = target as ObjectSequence;
+                tempLabel = target;
                 DoHover(tempLabel);
                 if (tempBottle != null)
                 {
