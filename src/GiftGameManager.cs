@@ -41,8 +41,8 @@ public class GiftGameManager : CusomGameScript {
 		badFXClip = sManager.addSound(badFX, "SFX");
 		fadeScreen = FadeScreen.CreateFadeScreen( FadeState.INVISIBLE, "Foreground9");
 		fadeScreen.FadeEvent += doFadeScreen;
-		giftRandom = new Randomizer( (System.Array)gift.children ,false);
-		toyRandom = new Randomizer( (System.Array)toy.children ,false);
+		giftRandom = new Randomizer( gift.children ,false);
+		toyRandom = new Randomizer( toy.children ,false);
 
 		foreach(GiftTypeNumber num in answersNumber){
 			num.gameObject.AddComponent<GiftTypeNumberEvent>().MouseEvent += doAnswerCLick;
@@ -80,7 +80,7 @@ public class GiftGameManager : CusomGameScript {
 				badSound = sManager.Play(badFXClip);
 				badClickList.Add(target);
 				// The whole gift, not only its digits, fades to 0.6 to mark it as tried.
-				SpriteRenderer[] giftChildren = (SpriteRenderer[])target.transform.parent.GetComponentsInChildren<SpriteRenderer>();
+				SpriteRenderer[] giftChildren = target.transform.parent.GetComponentsInChildren<SpriteRenderer>();
 				foreach(SpriteRenderer child in giftChildren){
 					child.DOFade(.6f,.5f).SetEase(Ease.Linear);
 				}
@@ -110,7 +110,7 @@ public class GiftGameManager : CusomGameScript {
 		badClickList = new List<GiftTypeNumber>();
 		for (int i = 0; i < answersNumber.Length; i++) {
 			// Undoes the dimming from wrong clicks in the last round.
-			SpriteRenderer[] giftButton = (SpriteRenderer[])answersNumber[i].transform.parent.GetComponentsInChildren<SpriteRenderer>();
+			SpriteRenderer[] giftButton = answersNumber[i].transform.parent.GetComponentsInChildren<SpriteRenderer>();
 			foreach(SpriteRenderer child in giftButton) {
 				child.color = Color.white;
 			}
