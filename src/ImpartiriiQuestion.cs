@@ -122,11 +122,11 @@ public class ImpartiriiQuestion : MonoBehaviour {
     /// </summary>
     private int GetNumber(ImpartiriiNumber[] cifre)
     {
-        string atatenire = string.Empty;
+        string joined = string.Empty;
         for (int i = 0; i < cifre.Length; i++)
         {
-            atatenire += cifre[i].currentNumber.ToString();
+            joined += cifre[i].currentNumber.ToString();
         }
-        return int.Parse(atatenire);
+        return int.Parse(joined);
     }
 }
