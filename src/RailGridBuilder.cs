@@ -428,16 +428,16 @@ public class RailGridBuilder : MonoBehaviour {
         sManager.Play(clickFXClip);
     }
     /// <summary>
-    /// When toTake is true, the coins are taken only if the balance stays at zero or more;
-    /// otherwise nothing is charged. A refund always adds the amount.
-    /// </summary>
-    /// <summary>
     /// The fee for the cell's obstacle, charged for clearing it or building on it.
     /// </summary>
     private int ObstaclePrice(TrainCell target) {
         return target.currentObstacleType == TrainCell.ShapeObstacleType.ROCK ? rockPrice : treePrice;
     }
 
+    /// <summary>
+    /// When toTake is true, the coins are taken only if the balance stays at zero or more;
+    /// otherwise nothing is charged. A refund always adds the amount.
+    /// </summary>
     private void SetPrice(int price, bool toTake) {
         int coins = CoinSequence.currentNumber;
         if (toTake == true) {
